@@ -102,7 +102,7 @@ namespace Dorneno.Zgw.Drc.Services
                 {
                     // A missing metadata value falls back to the strictest level, so only callers
                     // cleared for the highest confidentiality pass.
-                    confidentialityLevel = Vertrouwelijkheidaanduiding.zeerGeheim.ToString();
+                    confidentialityLevel = Vertrouwelijkheidaanduiding.zeer_geheim.ToString();
                     System.Diagnostics.Trace.TraceWarning("Confidentiality is not set with DocumentType Book Metadata item with ItemKey : " + (itemDocument?.Container?.MetaDataItem.ItemKey) + ", so considering it Very Secure");
                 }
                 App.Cache.ExpiringCache.Insert(confidentialityCacheKey, confidentialityLevel, null, System.Web.Caching.Cache.NoAbsoluteExpiration, new TimeSpan(0, 10, 0));

@@ -510,6 +510,12 @@ namespace Dorneno.Zgw.Drc.Services {
             }
         }
 
+        // Placeholder so the web app builds; issue 6 writes List.
+        public Task<Response> List(string identificatie = null, string bronorganisatie = null, int? page = null)
+        {
+            throw new NotImplementedException("EnkelvoudiginformatieobjectService.List is not written yet.");
+        }
+
         private EnkelvoudigInformatieObject GetEnkelvoudigInformatieObjectFromMemo(IDornenoItemDocument dornenoItemDocument)
         {
             var settings = new Newtonsoft.Json.JsonSerializerSettings()

@@ -132,7 +132,7 @@ namespace Dorneno.Zgw.Drc.Services
     public async Task<ObjectInformatieObject> CreateAsync(ObjectInformatieObject body)
     {
       // Besluit links are rejected before any address is parsed, so nothing is linked.
-      if (body.ObjectType == ObjectInformatieObjectObjectType.Besluit)
+      if (body.ObjectType == ObjectInformatieObjectObjectType.besluit)
       {
         throw new NotImplementedException("Not implemented for Besluit object type");
       }

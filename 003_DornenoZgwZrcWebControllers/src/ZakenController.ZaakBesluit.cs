@@ -32,7 +32,7 @@ namespace Dorneno.Zgw.Zrc.Web.Controllers
             }
 
             //Authorize if the requesting consumer has access to perform this action on the given Case UUID
-            await ZrcAuthService.AuthorizeCaseReadAsync(zaak_uuid);
+            ZrcAuthService.AuthorizeCaseReadAsync(zaak_uuid);
 
             return await CaseService.ZaakBesluitListAsync(zaak_uuid);
         }
@@ -57,7 +57,7 @@ namespace Dorneno.Zgw.Zrc.Web.Controllers
             }
 
             //Authorize if the requesting consumer has access to perform this action on the given Case UUID
-            await ZrcAuthService.AuthorizeCaseReadAsync(zaak_uuid);
+            ZrcAuthService.AuthorizeCaseReadAsync(zaak_uuid);
 
             return await CaseService.ZaakBesluitReadAsync(uuid, zaak_uuid);
         }

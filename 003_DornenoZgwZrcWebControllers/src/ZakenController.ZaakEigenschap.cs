@@ -25,7 +25,7 @@ namespace Dorneno.Zgw.Zrc.Web.Controllers
         public async Task<ICollection<ZaakEigenschap>> ListAsync(Guid zaak_uuid)
         {
             //Authorize if the requesting consumer has access to perform this action on the given Case UUID
-            await ZrcAuthService.AuthorizeCaseCustomPropertyReadAsync(zaak_uuid);
+            ZrcAuthService.AuthorizeCaseCustomPropertyReadAsync(zaak_uuid);
 
             return await CaseService.PropertyListAsync(zaak_uuid);
         }
@@ -50,7 +50,7 @@ namespace Dorneno.Zgw.Zrc.Web.Controllers
             }
 
             //Authorize if the requesting consumer has access to perform this action on the Eigenschappen of CASE created from CaseType
-            await ZrcAuthService.AuthorizeCaseCustomPropertyCreateAsync(body.Zaak);
+            ZrcAuthService.AuthorizeCaseCustomPropertyCreateAsync(body.Zaak);
 
             var SingleResponse = await CaseService.PropertyUpdateAsync(body, zaak_uuid);
 
@@ -67,7 +67,7 @@ namespace Dorneno.Zgw.Zrc.Web.Controllers
         public async Task<ZaakEigenschap> ReadAsync(Guid uuid, Guid zaak_uuid)
         {
             //Authorize if the requesting consumer has access to perform this action on the given Case UUID
-            await ZrcAuthService.AuthorizeCaseCustomPropertyReadAsync(zaak_uuid);
+            ZrcAuthService.AuthorizeCaseCustomPropertyReadAsync(zaak_uuid);
 
             return await CaseService.PropertyReadAsync(uuid, zaak_uuid);
         }

@@ -98,7 +98,7 @@ namespace Dorneno.Zgw.Zrc.Web.Controllers
             ValidateRequiredHeaders(accept_Crs, content_Crs);
 
             //Authorize if the requesting consumer has access to perform this action based on the CASE related to the given Case UUID
-            await ZrcAuthService.AuthorizeCaseReadAsync(uuid);
+            ZrcAuthService.AuthorizeCaseReadAsync(uuid);
 
             return await CaseService.ReadAsync(uuid);
         }
@@ -125,7 +125,7 @@ namespace Dorneno.Zgw.Zrc.Web.Controllers
                 throw new BadRequestException("Object details are missing.");
             }
 
-            await ZrcAuthService.AuthorizeCaseUpdateAsync(uuid, false);
+            ZrcAuthService.AuthorizeCaseUpdateAsync(uuid, false);
 
             // Put requests are always handled as whole updates.
             return await CaseService.UpdateAsync(body, uuid, false);
@@ -153,7 +153,7 @@ namespace Dorneno.Zgw.Zrc.Web.Controllers
                 throw new BadRequestException("Object details are missing.");
             }
 
-            await ZrcAuthService.AuthorizeCaseUpdateAsync(uuid, false);
+            ZrcAuthService.AuthorizeCaseUpdateAsync(uuid, false);
 
             // Patch requests are always handled as partial updates.
             return await CaseService.UpdateAsync(body, uuid, true);
@@ -170,7 +170,7 @@ namespace Dorneno.Zgw.Zrc.Web.Controllers
         [Route("zrcapi/v{api-version:apiVersion}/zaken/{uuid}")]
         public async Task DeleteAsync(Guid uuid, [FromHeader("X-NLX-Request-Application-Id")] string x_NLX_Request_Application_Id = null, [FromHeader("X-NLX-Request-User-Id")] string x_NLX_Request_User_Id = null, [FromHeader("X-Audit-Toelichting")] string x_Audit_Toelichting = null)
         {
-            await ZrcAuthService.AuthorizeCaseDeleteAsync(uuid);
+            ZrcAuthService.AuthorizeCaseDeleteAsync(uuid);
             await CaseService.DeleteAsync(uuid);
         }
 

@@ -261,7 +261,7 @@ namespace Dorneno.Zgw.Zrc.Services
             var uuid = Utility.GetUuidFromUrl(zgwUriDict["zrcRootUri"], new Uri(zaakUri), "/zaken/");
             // This reads the case from the expiring cache as a folder, not through the item
             // service. The "as" cast yields null if the item is not a folder.
-            IDornenoItemFolder zaakEntity = DornenoItem.GetIDornenoItemFromExpiringCache(uuid.ToItemKey(), App, "FOLDER") as IDornenoItemFolder;
+            IDornenoItemFolder zaakEntity = DornenoItem.DornenoItem.GetIDornenoItemFromExpiringCache(uuid.ToItemKey(), App, "FOLDER") as IDornenoItemFolder;
             var authModel = GetAuthorizationModel(zaakEntity, uuid);
 
             // Once a case is processed, adding a status reopens it, so only the reopen claim is

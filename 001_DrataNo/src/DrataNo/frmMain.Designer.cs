@@ -230,6 +230,7 @@ namespace DrataNo
       this.txtSearch.Name = "txtSearch";
       this.txtSearch.Overflow = System.Windows.Forms.ToolStripItemOverflow.Never;
       this.txtSearch.Size = new System.Drawing.Size(200, 25);
+      this.txtSearch.TextBox.MinimumSize = this.txtSearch.Size;
       this.txtSearch.ToolTipText = "Search settings by name, description or category";
       this.txtSearch.TextChanged += new System.EventHandler(this.txtSearch_TextChanged);
       // 

@@ -11,7 +11,7 @@ namespace Dorneno.Zgw.Zrc.Services.Interface
     /// </summary>
     public interface IResultatenService : IBaseApiService
     {
-        Task<Resultaat> UpdateAsync(Resultaat resultBody, Guid? uuid);
+        Task<Resultaat> UpdateAsync(Resultaat resultBody, Guid? uuid = null);
         Task<Resultaat> ReadAsync(Guid uuid);
         /// <summary>
         /// The page is optional. The result type narrows the list for one case.

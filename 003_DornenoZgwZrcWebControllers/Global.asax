@@ -1,0 +1,1 @@
+<%@ Application Language="C#" Inherits="Dorneno.Zgw.Zrc.Web.WebApiApplication" %>

@@ -1,0 +1,8 @@
+namespace Dorneno.Zgw.Drc.Interfaces
+{
+    public enum ObjectInformatieObjectObjectType
+    {
+        besluit,
+        zaak
+    }
+}

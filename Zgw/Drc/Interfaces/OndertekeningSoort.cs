@@ -1,0 +1,9 @@
+namespace Dorneno.Zgw.Drc.Interfaces
+{
+    public enum OndertekeningSoort
+    {
+        analoog,
+        digitaal,
+        pki
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dorneno.Zgw.Drc.Interfaces
+{
+    public class UnlockEnkelvoudigInformatieObject
+    {
+        public string Lock { get; set; }
+    }
+}

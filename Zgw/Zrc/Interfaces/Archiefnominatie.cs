@@ -1,0 +1,8 @@
+namespace Dorneno.Zgw.Zrc.Interfaces
+{
+    public enum Archiefnominatie
+    {
+        blijvend_bewaren,
+        vernietigen
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dorneno.Zgw.Zrc.Interfaces
+{
+    /// <summary>Marks the controller of one resource of the Zaken API.</summary>
+    public interface IZaakController
+    {
+    }
+}
