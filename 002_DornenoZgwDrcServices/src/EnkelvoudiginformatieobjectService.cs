@@ -510,10 +510,39 @@ namespace Dorneno.Zgw.Drc.Services {
             }
         }
 
-        // Placeholder so the web app builds; issue 6 writes List.
-        public Task<Response> List(string identificatie = null, string bronorganisatie = null, int? page = null)
+        /// <summary>
+        /// The documents of the exclusive root book, as ReadAsync maps them, filtered by identificatie
+        /// (the blob key) and bronorganisatie, one page of the configured page size.
+        /// </summary>
+        public async Task<Response> List(string identificatie = null, string bronorganisatie = null, int? page = null)
         {
-            throw new NotImplementedException("EnkelvoudiginformatieobjectService.List is not written yet.");
+            var rootBook = _zgwItemSvc.GetItem(App.Config.ZtcRootExclusiveDocumentBookKey, "CONTAINER") as IDornenoItemContainer;
+            rootBook.SetItemFromParent("DOCUMENT", 0, 0);
+            var documents = rootBook.Items
+                .Select(d => DornenoItem.DornenoItem.GetChildItemKeys(App, d.ItemKey, "BLOB").FirstOrDefault())
+                .Where(blobKey => blobKey != null)
+                .Select(blobKey => EnkelvoudigInformatieMapper.ToEnkelvoudigInformatieObject(_zgwItemSvc.GetItem(blobKey, "BLOB") as IDornenoItemBlob, App, null, null, zgwUriDict))
+                .Where(e => string.IsNullOrEmpty(identificatie) || string.Equals(e.Identificatie, identificatie, StringComparison.OrdinalIgnoreCase))
+                .Where(e => string.IsNullOrEmpty(bronorganisatie) || e.Bronorganisatie == bronorganisatie)
+                .ToList();
+            // As for zaken, only a later page of an empty result is refused.
+            if (page > 1 && documents.Count == 0)
+            {
+                throw new BadRequestException($"Invalid request as there are no records for Page Number = {page}");
+            }
+            int pageSize = App.Config.ZgwDefaultPageSize, current = Math.Max(page ?? 1, 1);
+            string listUrl = zgwUriDict["drcRootUri"].TrimEnd('/') + "/enkelvoudiginformatieobjecten";
+            if (!string.IsNullOrEmpty(identificatie)) listUrl = Utility.AddQueryParams(listUrl, "identificatie", identificatie);
+            if (!string.IsNullOrEmpty(bronorganisatie)) listUrl = Utility.AddQueryParams(listUrl, "bronorganisatie", bronorganisatie);
+            Func<int, string> pageUrl = p => Utility.AddQueryParams(listUrl, "page", p.ToString());
+            var response = new Response
+            {
+                Count = documents.Count,
+                Results = documents.Skip(Utility.GetStartRecordNumber(current, pageSize)).Take(pageSize).ToList(),
+                Next = current * pageSize < documents.Count ? pageUrl(current + 1) : null,
+                Previous = current > 1 ? pageUrl(current - 1) : null,
+            };
+            return await Task.FromResult(response).ConfigureAwait(true);
         }
 
         private EnkelvoudigInformatieObject GetEnkelvoudigInformatieObjectFromMemo(IDornenoItemDocument dornenoItemDocument)

@@ -70,7 +70,7 @@ namespace Dorneno.Zgw.Zrc.Web.Controllers
                                                 , [FromHeader("X-NLX-Request-User-Id")] string x_NLX_Request_User_Id = null
                                                 , [FromHeader("X-Audit-Toelichting")] string x_Audit_Toelichting = null)
         {
-            ZrcAuthService.AuthorizeResultUpdateAsync(body?.Zaak);
+            ZrcAuthService.AuthorizeStatusUpdateAsync(body?.Zaak);
             var result = await StatusService.UpdateAsync(body);
             return Created(result.Url, result);
         }

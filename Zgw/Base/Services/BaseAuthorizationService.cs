@@ -19,6 +19,13 @@ namespace Dorneno.Zgw.Base.Services
             _zgwItemSvc = itemSvc;
         }
 
+        /// <summary>The item service resolves the checked items, so it gets the same request context.</summary>
+        public override void InitServiceFromController(ServiceContext serviceContext)
+        {
+            base.InitServiceFromController(serviceContext);
+            _zgwItemSvc.InitServiceFromController(serviceContext);
+        }
+
         /// <summary>The calling client's id, from the request's bearer token.</summary>
         public string GetAppicationId()
         {

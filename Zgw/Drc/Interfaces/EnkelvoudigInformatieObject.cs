@@ -8,7 +8,7 @@ namespace Dorneno.Zgw.Drc.Interfaces
         public string Url { get; set; }
         public string Identificatie { get; set; }
         public string Bronorganisatie { get; set; }
-        public DateTime Creatiedatum { get; set; }
+        public DateTime? Creatiedatum { get; set; }
         public string Titel { get; set; }
         public EnkelvoudigInformatieObjectVertrouwelijkheidaanduiding? Vertrouwelijkheidaanduiding { get; set; }
         public string Auteur { get; set; }
