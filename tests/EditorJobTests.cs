@@ -73,6 +73,7 @@ namespace Dorneno.Tests
             string sIni = "[DornenoAdmin]\nACTIVECONFIG=ONL\n[Config List]\nCONFIG=ONL\n[ONL]\nDESCRIPTION=Online one\nCONNECT=SERVER=x;DATABASE=cust1\n";
             using (EditorKit kit = new EditorKit(sIni))
             {
+                kit.Sql(File.ReadAllText(Path.Combine(EditorKit.Sample, "seed.sql")), "cust2.db");
                 Environment.SetEnvironmentVariable(ConfigDornenoOnline.CustomersVariable, "cust1|cust2");
                 try
                 {
@@ -114,7 +115,7 @@ namespace Dorneno.Tests
             using (EditorKit kit = new EditorKit())
             {
                 frmMain main = kit.Main();
-                kit.Sql("INSERT INTO GLOBAL_VAR VALUES ('TEST_OLD', 'x')");
+                kit.Sql("INSERT INTO GLOBAL_VAR VALUES ('TEST_OLD', 'x'), ('SERVERX_A', 'y')");
                 kit.OnDialog = f => { EditorKit.Find<ComboBox>(f, "cmbTo").Text = "TEST"; EditorKit.Find<Button>(f, "btnOk").PerformClick(); };
                 kit.Answer = s => DialogResult.No;
                 EditorKit.Click(main, "tsMain", "btnCopy");
@@ -123,6 +124,7 @@ namespace Dorneno.Tests
                 EditorKit.Click(main, "tsMain", "btnCopy");
                 Assert.Contains("overwrite all TEST settings with SERVER", kit.Messages[1]);
                 Assert.Equal("CONFIG,LOGIN", kit.Sql("SELECT SESSION_VALUE FROM GLOBAL_VAR WHERE SESSION_VARIABLE = 'TEST_AUDITTYPES'"));
+                Assert.Equal(0L, kit.Sql("SELECT COUNT(*) FROM GLOBAL_VAR WHERE SESSION_VARIABLE = 'TESTX_A'"));
             }
         }
 

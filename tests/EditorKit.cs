@@ -56,7 +56,7 @@ namespace Dorneno.Tests
                     f.DialogResult = Answer(s);
                 }
                 else
-                    OnDialog(f);
+                    f.BeginInvoke(new MethodInvoker(delegate { OnDialog(f); }));
             }
         }
 

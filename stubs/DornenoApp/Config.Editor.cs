@@ -97,7 +97,8 @@ namespace Dorneno.DornenoApp
 
         public void ConfigureWebProxy()
         {
-            WebRequest.DefaultWebProxy = ProxyAddress.Length > 0 ? new WebProxy(ProxyAddress) : null;
+            if (ProxyAddress.Length > 0)
+                WebRequest.DefaultWebProxy = new WebProxy(ProxyAddress);
         }
         #endregion
 
@@ -189,13 +190,25 @@ namespace Dorneno.DornenoApp
             set { SetAudited("SIGNINGSERVICEURL", value); SigningServiceProviderSettings.Initialize(value); }
         }
 
-        [Category("Signing"), Description("Providers the signing service offers (filled when it answers)."), ReadOnly(true)]
+        [Category("Signing"), SigningProvidersDescription, ReadOnly(true)]
         public string SigningServiceProviders { get; private set; }
 
         [Browsable(false)]
         public ProviderSettings SigningServiceProviderSettings { get { return m_SigningProviderSettings ?? (m_SigningProviderSettings = new ProviderSettings(this)); } }
 
-        public void UpdateSigningServiceConfigProperties() { SigningServiceProviders = string.Join(", ", SigningServiceProviderSettings.Providers); }
+        public void UpdateSigningServiceConfigProperties()
+        {
+            SigningServiceProviders = string.Join(", ", SigningServiceProviderSettings.Providers);
+            s_sSigningAnswer = SigningServiceProviderSettings.ServiceUrl + " answered at " + DateTime.Now.ToString("HH:mm:ss");
+        }
+
+        private static string s_sSigningAnswer;
+
+        /// <summary>The description tells when the signing service last answered, so it changes while the grid shows it.</summary>
+        private class SigningProvidersDescriptionAttribute : DescriptionAttribute
+        {
+            public override string Description { get { return "Providers the signing service offers (" + (s_sSigningAnswer ?? "no answer yet") + ")."; } }
+        }
 
         [Category("PDF conversion"), Description("Program that converts documents to PDF.")]
         public string PdfConverterPath { get { return GetString("PDFCONVERTERPATH", string.Empty); } set { SetAudited("PDFCONVERTERPATH", value); } }

@@ -18,8 +18,6 @@ namespace Dorneno.DornenoApp
             { "IX_ACCESS_TOKEN_USER", "CREATE INDEX IX_ACCESS_TOKEN_USER ON ACCESS_TOKEN (USER_ID)" },
         };
 
-        internal static void AddCreateTableForEditor(string sSql) { AddCreateTable(sSql); }
-
         /// <summary>Creates the missing tables and records the schema version.</summary>
         public void UpgradeDbVersion()
         {
