@@ -109,7 +109,7 @@ namespace Dorneno.Zgw.Examples
             Step($"D3 download registratieOp {registratie1:O}", () => Content(documents.DownloadAsync(uuid, null, registratie1.ToString("O")).Result));
             Step("D4 unlock with another key", () => { documents.UnlockAsync(new UnlockEnkelvoudigInformatieObject { Lock = "ANOTHER" }, uuid); return "unlocked"; });
             Step("D4 unlock", () => { documents.UnlockAsync(new UnlockEnkelvoudigInformatieObject { Lock = lockKey }, uuid); return $"locked {documents.ReadAsync(uuid, null, null).Result.Locked}"; });
-            Step("D6 list by identificatie", () => { var page = documents.List(identificatie).Result; return $"count {page.Count}, first \"{string.Join(", ", System.Linq.Enumerable.Select(page.Results, e => e.Titel))}\""; });
+            Step("D6 list by identificatie", () => { var page = documents.List(identificatie).Result; return $"count {page.Count}, titel \"{string.Join(", ", System.Linq.Enumerable.Select(page.Results, e => e.Titel))}\""; });
             Step("D6 list by bronorganisatie, page 1", () => { var page = documents.List(null, "002220647").Result; return $"count {page.Count}, {page.Results.Count} on this page, next {page.Next ?? "-"}"; });
 
             var zaak = Service<IZaakService>().CreateAsync(new Zaak { Identificatie = "ZAAK-DOC-" + DateTime.Now.ToString("HHmmss"), Bronorganisatie = "002220647", Zaaktype = values["zaaktypenUrl"] + "/zaaktypen/c1000000-0000-4000-8000-000000000001", Startdatum = DateTime.Today }).Result;
