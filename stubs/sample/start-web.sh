@@ -16,12 +16,8 @@ stop() {
 stop
 [ "$1" = "stop" ] && exit 0
 [ -f "$WEB/bin/Dorneno.Zgw.Web.dll" ] || { echo "Build first: dotnet build Dorneno.slnx -c Release" >&2; exit 1; }
+. "$ROOT/stubs/sample/prepare-run.sh"
 mkdir -p "$RUN/nginx"
-[ -f "$RUN/DornenoAdmin.ini" ] || cp "$ROOT/stubs/sample/DornenoAdmin.ini" "$RUN/"
-for DB in $(sed -n 's/^CONNECT=//p' "$RUN/DornenoAdmin.ini" | tr -d '\r' | sort -u); do
-  [ -f "$RUN/$DB" ] || sqlite3 "$RUN/$DB" < "$ROOT/stubs/sample/seed.sql"
-  [ "$(sqlite3 "$RUN/$DB" "SELECT COUNT(*) FROM sqlite_master WHERE name = 'ITEM_FIELDMAP'")" = 1 ] || sqlite3 "$RUN/$DB" < "$ROOT/stubs/sample/seed-zgw.sql"
-done
 cat > "$RUN/nginx/nginx.conf" <<CONF
 pid $RUN/nginx.pid;
 error_log $RUN/nginx/error.log;
@@ -45,11 +41,11 @@ http {
   }
 }
 CONF
-MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$WEB" /socket=tcp:127.0.0.1:9000 > "$RUN/fastcgi.log" 2>&1 &
+nohup fastcgi-mono-server4 /applications=/:"$WEB" /socket=tcp:127.0.0.1:9000 > "$RUN/fastcgi.log" 2>&1 &
 echo $! > "$RUN/fastcgi.pid"
 nginx -e "$RUN/nginx/error.log" -c "$RUN/nginx/nginx.conf"
 for i in $(seq 1 60); do
-  curl -s -o /dev/null -m 30 http://127.0.0.1:8080/zrcapi/v1/zaken && { echo "ZGW API at http://127.0.0.1:8080/zrcapi/v1"; exit 0; }
+  case "$(curl -s -o /dev/null -m 30 -w '%{http_code}' http://127.0.0.1:8080/zrcapi/v1/zaken)" in 000|502|504) ;; *) echo "ZGW API at http://127.0.0.1:8080/zrcapi/v1"; exit 0 ;; esac
   sleep 1
 done
 echo "The API did not answer; see $RUN/fastcgi.log" >&2
