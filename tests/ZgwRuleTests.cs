@@ -49,6 +49,7 @@ namespace Dorneno.Tests
             Assert.Equal(new[] { "R-A" }, Ids("startdatum=2022-01-10&startdatum__gt=2022-03-01"));
             Assert.Equal(new[] { "R-B" }, Ids("startdatum__lt=2023-01-01&startdatum__gte=2022-06-01&startdatum__gt=2022-06-01"));
             Assert.Equal(new[] { "R-A" }, Ids("startdatum__lt=2023-01-01&startdatum__gte=2022-01-01&archiefnominatie=vernietigen&archiefnominatie__in=blijvend_bewaren"));
+            Assert.Equal(new[] { "R-B" }, Ids("startdatum__lt=2023-01-01&startdatum__gte=2022-01-01&archiefnominatie=blijvend_bewaren"));
             Assert.Equal(new[] { "R-A", "R-B" }, Ids("startdatum__lt=2023-01-01&startdatum__gte=2022-01-01&archiefnominatie__in=vernietigen,nonsense,blijvend_bewaren&ordering=startdatum"));
             Assert.Equal(HttpStatusCode.BadRequest, f.Send(HttpMethod.Get, "/zaken?bronorganisatie=123456782").StatusCode);
         }

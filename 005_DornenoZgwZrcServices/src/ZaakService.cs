@@ -247,16 +247,16 @@ namespace Dorneno.Zgw.Zrc.Services
             if (!string.IsNullOrEmpty(zaakZoek.Archiefnominatie))
             {
 
-                // The underscore-free value is written back into zaakZoek, so later users of this
-                // object see the stripped form.
-                zaakZoek.Archiefnominatie = zaakZoek.Archiefnominatie.Replace("_", string.Empty);
+                // The filter takes the underscore-free value, as the __in branch below does; zaakZoek
+                // keeps the value as given, so the page links repeat it.
+                var archiefnominatieSpaceRemoved = zaakZoek.Archiefnominatie.Replace("_", string.Empty);
                 Archiefnominatie archiefnominatie;
 
                 // Values that do not parse case-insensitively as an Archiefnominatie are dropped
                 // silently, leaving the result unfiltered on this field.
                 if (Enum.TryParse(zaakZoek.Archiefnominatie, true, out archiefnominatie))
                 {
-                    dornenoFolderContainer.AddFilterFieldAndValue(app, ZrcFilterExtension.BinaryOperator.AND, "=", archiefnominatieDornenoField, zaakZoek.Archiefnominatie);
+                    dornenoFolderContainer.AddFilterFieldAndValue(app, ZrcFilterExtension.BinaryOperator.AND, "=", archiefnominatieDornenoField, archiefnominatieSpaceRemoved);
                 }
 
             }
