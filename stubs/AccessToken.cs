@@ -15,7 +15,6 @@ namespace Dorneno
         public static bool Validate(string sSection, string sToken, out string sUsername, bool bConsume, int iMaxAgeSeconds)
         {
             sUsername = null;
-            DataConn.AddCreateTable(CreateTable);
             App app = new App(App.GetDornenoAdminIniPath(), sSection);
             long lNow = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
             DataTable dt = app.DataConn.Query("SELECT USER_ID FROM ACCESS_TOKEN WHERE TOKEN = @p0 AND CREATED >= @p1 AND CREATED <= @p2", sToken ?? string.Empty, lNow - iMaxAgeSeconds, lNow + 5);

@@ -33,7 +33,6 @@ namespace Dorneno.DornenoApp
 
         private string UnitColumn(string sColumn, string sKeyColumn, string sValue)
         {
-            AppItem.EnsureTables(this);
             DataTable dt = DataConn.Query("SELECT " + sColumn + " FROM ORG_UNIT WHERE " + sKeyColumn + " = @p0", sValue ?? string.Empty);
             return dt.Rows.Count == 0 ? null : Convert.ToString(dt.Rows[0][0]);
         }

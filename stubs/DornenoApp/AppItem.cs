@@ -1,5 +1,5 @@
 // Stand-in for the platform's item functions of the application object (App.Item): relation
-// types, relations, memos. It also creates the item store's tables when they are missing.
+// types, relations, memos. Its tables are created with the others by DataConn when missing.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -11,7 +11,6 @@ namespace Dorneno.DornenoApp.Item
     public class AppItem
     {
         private readonly App m_App;
-        private static readonly HashSet<string> s_Prepared = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         internal static readonly string[] Tables =
         {
@@ -22,19 +21,7 @@ namespace Dorneno.DornenoApp.Item
             "CREATE TABLE IF NOT EXISTS ORG_UNIT (UNIT_ID VARCHAR(36) PRIMARY KEY, RSIN VARCHAR(9), NAME TEXT)",
         };
 
-        public AppItem(App app) { m_App = app; EnsureTables(app); }
-
-        /// <summary>Creates the item store's tables once per database.</summary>
-        internal static void EnsureTables(App app)
-        {
-            lock (s_Prepared)
-            {
-                if (!s_Prepared.Add(app.DatabasePath))
-                    return;
-                foreach (string sSql in Tables)
-                    app.DataConn.Execute(sSql);
-            }
-        }
+        public AppItem(App app) { m_App = app; }
 
         /// <summary>The relation type between two item types, e.g. FOLDER-DOCUMENT.</summary>
         public string GetRelType(string sParentType, string sChildType) { return sParentType + "-" + sChildType; }

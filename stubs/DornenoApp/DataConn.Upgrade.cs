@@ -21,10 +21,7 @@ namespace Dorneno.DornenoApp
         /// <summary>Creates the missing tables and records the schema version.</summary>
         public void UpgradeDbVersion()
         {
-            AddCreateTable(AccessToken.CreateTable);
-            using (var conn = Open())
-                foreach (string sSql in CreateTables)
-                    Execute(conn, sSql);
+            CreateMissingTables();
             Execute("INSERT OR REPLACE INTO GLOBAL_VAR (SESSION_VARIABLE, SESSION_VALUE) VALUES ('DBVERSION', @p0)", DbVersion.ToString());
             Trace.WriteLine("Database upgraded to version " + DbVersion);
         }

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Mono.Data.Sqlite;
 
 namespace Dorneno.DornenoApp
@@ -23,11 +24,7 @@ namespace Dorneno.DornenoApp
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(app.DatabasePath));
-                using (SqliteConnection conn = Open())
-                {
-                    foreach (string sSql in CreateTables)
-                        Execute(conn, sSql);
-                }
+                CreateMissingTables();
             }
             catch (Exception ex)
             {
@@ -36,14 +33,22 @@ namespace Dorneno.DornenoApp
             }
         }
 
+        /// <summary>Every table the stand-in keeps; the other parts' tables are declared beside the code that uses them.</summary>
         private static readonly List<string> CreateTables = new List<string>
         {
             "CREATE TABLE IF NOT EXISTS GLOBAL_VAR (SESSION_VARIABLE VARCHAR(255) PRIMARY KEY, SESSION_VALUE TEXT)",
             "CREATE TABLE IF NOT EXISTS " + UserTable + " (USER_ID VARCHAR(20) PRIMARY KEY, PASSWORD_HASH TEXT, IS_ADMIN INTEGER DEFAULT 0, ACCOUNT_LOCKED INTEGER DEFAULT 0, USE_DDWE_AUTH INTEGER DEFAULT 1)",
-        };
+            AccessToken.CreateTable,
+            User.AppStatusTable,
+        }.Concat(Item.AppItem.Tables).ToList();
 
-        /// <summary>Lets other parts of the stand-in add the tables they keep.</summary>
-        internal static void AddCreateTable(string sSql) { if (!CreateTables.Contains(sSql)) CreateTables.Add(sSql); }
+        /// <summary>Creates the stand-in's tables that are missing.</summary>
+        private void CreateMissingTables()
+        {
+            using (SqliteConnection conn = Open())
+                foreach (string sSql in CreateTables)
+                    Execute(conn, sSql);
+        }
 
         public bool DatabaseConnectionError { get; private set; }
         public int CommandTimeout { get; set; }

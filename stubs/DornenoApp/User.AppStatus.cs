@@ -6,7 +6,7 @@ namespace Dorneno.DornenoApp
 {
     public partial class User
     {
-        private const string AppStatusTable = "CREATE TABLE IF NOT EXISTS APP_STATUS (USER_ID VARCHAR(255), ITEM_KEY VARCHAR(36) COLLATE NOCASE, STATUS_TYPE INTEGER, NAME VARCHAR(80), SESSION_VALUE TEXT)";
+        internal const string AppStatusTable = "CREATE TABLE IF NOT EXISTS APP_STATUS (USER_ID VARCHAR(255), ITEM_KEY VARCHAR(36) COLLATE NOCASE, STATUS_TYPE INTEGER, NAME VARCHAR(80), SESSION_VALUE TEXT)";
 
         public void SetAppStatus(string sItemKey, int iType, string sName, string sValue)
         {
@@ -16,7 +16,6 @@ namespace Dorneno.DornenoApp
 
         public void DeleteAppStatus(string sItemKey, int iType, string sName, string sValue)
         {
-            m_App.DataConn.Execute(AppStatusTable);
             m_App.DataConn.Execute("DELETE FROM APP_STATUS WHERE USER_ID = @p0 AND ITEM_KEY = @p1 AND STATUS_TYPE = @p2 AND NAME = @p3", UserId ?? string.Empty, sItemKey, iType, sName);
         }
 
@@ -29,7 +28,6 @@ namespace Dorneno.DornenoApp
 
         public DataRow GetAppStatusAsDataRow(string sItemKey, int iType, string sName)
         {
-            m_App.DataConn.Execute(AppStatusTable);
             DataTable dt = m_App.DataConn.Query("SELECT * FROM APP_STATUS WHERE USER_ID = @p0 AND ITEM_KEY = @p1 AND STATUS_TYPE = @p2 AND NAME = @p3", UserId ?? string.Empty, sItemKey, iType, sName);
             return dt.Rows.Count == 0 ? null : dt.Rows[0];
         }

@@ -23,7 +23,7 @@ namespace Dorneno.DornenoItem
 
         public DornenoItem() { ItemDataRow = new ItemDataRow(); Rights = new DornenoItemRights(); }
 
-        public App Application { get { return m_App; } set { m_App = value; if (value != null) AppItem.EnsureTables(value); } }
+        public App Application { get { return m_App; } set { m_App = value; } }
         public string ItemKey { get; private set; }
         public string ItemType { get; private set; }
         public string ParentItem { get; private set; }
@@ -84,7 +84,6 @@ namespace Dorneno.DornenoItem
         /// <summary>The keys of the items of one type directly under a parent.</summary>
         public static string[] GetChildItemKeys(App app, string sParentKey, string sItemType)
         {
-            AppItem.EnsureTables(app);
             return app.DataConn.Query("SELECT ITEM_KEY FROM ITEM WHERE PARENT_KEY = @p0 AND ITEM_TYPE = @p1 ORDER BY rowid", sParentKey, sItemType)
                 .Rows.Cast<DataRow>().Select(dr => Convert.ToString(dr[0])).ToArray();
         }
