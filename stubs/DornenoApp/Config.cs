@@ -70,14 +70,10 @@ namespace Dorneno.DornenoApp
             return s.Length == 0 ? bDefault : (s == "1" || string.Equals(s, "true", StringComparison.OrdinalIgnoreCase));
         }
 
-        protected void SetBool(string sName, bool bValue) { SetString(sName, bValue ? "1" : "0"); }
-
         protected int GetInt(string sName, int iDefault)
         {
             int i;
             return int.TryParse(GetGlobalVar(sName), NumberStyles.Integer, CultureInfo.InvariantCulture, out i) ? i : iDefault;
         }
-
-        protected void SetInt(string sName, int iValue) { SetString(sName, iValue.ToString(CultureInfo.InvariantCulture)); }
     }
 }

@@ -22,8 +22,6 @@ namespace Dorneno.DornenoDoc
             return o == null || o == DBNull.Value ? 0 : (o is int ? (int)o : int.TryParse(Convert.ToString(o, CultureInfo.InvariantCulture), out i) ? i : 0);
         }
 
-        public static int ConvertNullToInt(object o) { return ConvertNullToInt32(o); }
-
         public static DateTime ConvertNullToDate(object o)
         {
             if (o == null || o == DBNull.Value)
