@@ -17,12 +17,7 @@ namespace Dorneno.DornenoApp
         {
             IniPath = sIniPath;
             Section = sSection;
-            DatabasePath = sDatabasePath;
-            FilesPath = System.IO.Path.ChangeExtension(DatabasePath, null) + "_files";
-            DataConn = new DataConn(this);
-            Config = new Config(this);
-            Config.SettingsPrefix = ReadIni(sIniPath, sSection, "SETTINGSPREFIX");
-            User = new User(this);
+            Connect(sDatabasePath);
         }
 
         /// <summary>A string resource; empty when unknown.</summary>

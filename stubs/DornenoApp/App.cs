@@ -22,12 +22,17 @@ namespace Dorneno.DornenoApp
             if (string.IsNullOrEmpty(sSection) || string.IsNullOrEmpty(ReadIni(sIniPath, sSection, "CONNECT")))
                 throw new ArgumentException("Configuration '" + sSection + "' is not found in " + sIniPath);
             Section = sSection;
-            string sDatabase = ReadIni(sIniPath, sSection, "CONNECT");
-            DatabasePath = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(sIniPath)), sDatabase);
+            Connect(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(sIniPath)), ReadIni(sIniPath, sSection, "CONNECT")));
+        }
+
+        /// <summary>Opens the database and the settings of the configuration named by IniPath and Section.</summary>
+        private void Connect(string sDatabasePath)
+        {
+            DatabasePath = sDatabasePath;
             FilesPath = Path.ChangeExtension(DatabasePath, null) + "_files";
             DataConn = new DataConn(this);
             Config = new Config(this);
-            Config.SettingsPrefix = ReadIni(sIniPath, sSection, "SETTINGSPREFIX");
+            Config.SettingsPrefix = ReadIni(IniPath, Section, "SETTINGSPREFIX");
             User = new User(this);
         }
 
