@@ -116,13 +116,21 @@ namespace Dorneno.Tests
             {
                 frmMain main = kit.Main();
                 kit.Sql("INSERT INTO GLOBAL_VAR VALUES ('TEST_OLD', 'x'), ('SERVERX_A', 'y')");
-                kit.OnDialog = f => { EditorKit.Find<ComboBox>(f, "cmbTo").Text = "TEST"; EditorKit.Find<Button>(f, "btnOk").PerformClick(); };
+                bool bStayedOpen = false;
+                kit.OnDialog = f =>
+                {
+                    EditorKit.Find<ComboBox>(f, "cmbTo").Text = "SERVER";
+                    EditorKit.Find<Button>(f, "btnOk").PerformClick();
+                    f.BeginInvoke(new MethodInvoker(delegate { bStayedOpen = f.Visible; EditorKit.Find<ComboBox>(f, "cmbTo").Text = "TEST"; EditorKit.Find<Button>(f, "btnOk").PerformClick(); }));
+                };
                 kit.Answer = s => DialogResult.No;
                 EditorKit.Click(main, "tsMain", "btnCopy");
                 Assert.Equal(0L, kit.Sql("SELECT COUNT(*) FROM GLOBAL_VAR WHERE SESSION_VARIABLE = 'TEST_AUDITTYPES'"));
                 kit.Answer = s => DialogResult.Yes;
                 EditorKit.Click(main, "tsMain", "btnCopy");
-                Assert.Contains("overwrite all TEST settings with SERVER", kit.Messages[1]);
+                Assert.True(bStayedOpen);
+                Assert.Contains("Choose two different settings prefixes.", kit.Messages[0]);
+                Assert.Contains("overwrite all TEST settings with SERVER", kit.Messages[3]);
                 Assert.Equal("CONFIG,LOGIN", kit.Sql("SELECT SESSION_VALUE FROM GLOBAL_VAR WHERE SESSION_VARIABLE = 'TEST_AUDITTYPES'"));
                 Assert.Equal(0L, kit.Sql("SELECT COUNT(*) FROM GLOBAL_VAR WHERE SESSION_VARIABLE = 'TESTX_A'"));
             }

@@ -131,7 +131,7 @@ namespace Dorneno.Tests
                 Assert.Equal(Path.Combine(kit.Dir, "LogFiles") + "/b.log", main.ParseFilename("%LOGFILESPATH%/b.log"));
                 Assert.Equal(Path.GetTempPath() + "c.ini", main.ParseFilename("%DECOSTEMPPATH%c.ini"));
                 Assert.Equal("%COMMONPATH%/d", main.ParseFilename("%COMMONPATH%/d"));
-                kit.Sql("INSERT INTO GLOBAL_VAR VALUES ('SERVER_COMMONPATH', '" + kit.Dir + "')");
+                ((Dorneno.DornenoApp.App)EditorKit.Call(main, "get_Da")).Config.CommonPath = kit.Dir;
                 Assert.Equal(kit.Dir + "/d", main.ParseFilename("%COMMONPATH%/d"));
             }
         }

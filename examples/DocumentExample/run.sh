@@ -1,6 +1,6 @@
 #!/bin/bash
-# Runs the document services example on the sample configuration in /work/main/run (shared with
-# start-web.sh and start-editor.sh; created and seeded here as they do when absent).
+# Runs the document services example on the sample configuration in run/ at the project's root
+# (shared with start-web.sh and start-editor.sh; created and seeded here as they do when absent).
 set -e
 ROOT="$(cd "$(dirname "$0")/../.." && pwd)"
 . "$ROOT/stubs/sample/prepare-run.sh"

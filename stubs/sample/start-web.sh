@@ -1,7 +1,8 @@
 #!/bin/bash
 # Starts the case-registration API (003, built by build-and-test.sh or dotnet build) under
 # fastcgi-mono-server4 (127.0.0.1:9000) behind nginx (http://127.0.0.1:8080), on the sample
-# configuration in /work/main/run shared with start-editor.sh (created and seeded when absent).
+# configuration in run/ at the project's root, shared with start-editor.sh (created and seeded
+# when absent).
 # `start-web.sh stop` stops both.
 set -e
 ROOT="$(cd "$(dirname "$0")/../.." && pwd)"

@@ -32,7 +32,7 @@ namespace DrataNo
 			ClientSize = new Size(272, 110);
 			cmbFrom = new ComboBox { Name = "cmbFrom", DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(60, 12), Width = 200 };
 			cmbTo = new ComboBox { Name = "cmbTo", Location = new Point(60, 42), Width = 200 };
-			btnOk = new Button { Name = "btnOk", Text = "&OK", DialogResult = DialogResult.OK, Location = new Point(104, 76), Size = new Size(75, 25) };
+			btnOk = new Button { Name = "btnOk", Text = "&OK", Location = new Point(104, 76), Size = new Size(75, 25) };
 			btnCancel = new Button { Name = "btnCancel", Text = "&Cancel", DialogResult = DialogResult.Cancel, Location = new Point(185, 76), Size = new Size(75, 25) };
 			Controls.AddRange(new Control[] { new Label { Text = "&From:", Location = new Point(10, 15), AutoSize = true }, cmbFrom,
 				new Label { Text = "&To:", Location = new Point(10, 45), AutoSize = true }, cmbTo, btnOk, btnCancel });
@@ -67,8 +67,9 @@ namespace DrataNo
 			if (From.Length == 0 || To.Length == 0 || string.Equals(From, To, StringComparison.OrdinalIgnoreCase) || To.Contains("_"))
 			{
 				MessageBox.Show(this, "Choose two different settings prefixes.", Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-				DialogResult = DialogResult.None;
+				return;
 			}
+			DialogResult = DialogResult.OK;
 		}
 	}
 }
