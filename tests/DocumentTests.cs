@@ -43,9 +43,9 @@ namespace Dorneno.Tests
 
         private static string B64(string s) { return Convert.ToBase64String(Encoding.UTF8.GetBytes(s)); }
 
-        private Guid Create(string content = "een", string name = "a.txt", string bron = "002220647")
+        private Guid Create(string content = "een", string name = "a.txt", string bron = "002220647", string formaat = null)
         {
-            return new Guid(docs.CreateAsync(new EnkelvoudigInformatieObjectData { Titel = "T", Bronorganisatie = bron, Auteur = "maker", Taal = "dut", Bestandsnaam = name, Inhoud = B64(content), Informatieobjecttype = TypeUrl }).Result.Identificatie);
+            return new Guid(docs.CreateAsync(new EnkelvoudigInformatieObjectData { Titel = "T", Bronorganisatie = bron, Auteur = "maker", Taal = "dut", Formaat = formaat, Bestandsnaam = name, Inhoud = B64(content), Informatieobjecttype = TypeUrl }).Result.Identificatie);
         }
 
         private EnkelvoudigInformatieObjectWithLockData Update(Guid uuid, string lockKey, bool partial, string content = null, string auteur = null, string taal = null)
@@ -71,6 +71,7 @@ namespace Dorneno.Tests
             Assert.Equal(new object[] { "T", 1, 6, "text/plain", "a.txt" }, new object[] { created.Titel, created.Versie, created.Bestandsomvang, created.Formaat, created.Bestandsnaam });
             Assert.Equal("application/pdf", docs.ReadAsync(Create("%PDF-1.4", null), null, null).Result.Formaat);
             Assert.Contains("disallowed", Assert.IsType<BadRequestException>(Fault(() => Create("MZ", "tool.EXE"))).Message);
+            Assert.Contains(".exe is disallowed", Assert.IsType<BadRequestException>(Fault(() => Create("MZ", "tool.exe", formaat: "text/plain"))).Message);
             Assert.Contains("No file type", Assert.IsType<BadRequestException>(Fault(() => Create("plain text", "readme"))).Message);
             Assert.Contains("No file type", Fault(() => Create("plain text", null)).Message);
         }
@@ -150,11 +151,14 @@ namespace Dorneno.Tests
         public void D5_UpdateUnderTheLockAndTheMemo()
         {
             Guid uuid = Create("een");
+            Assert.IsType<BadRequestException>(Fault(() => Update(uuid, null, true, "twee")));
             string lockKey = Lock(uuid);
             Assert.IsType<BadRequestException>(Fault(() => Update(uuid, null, true, "twee")));
             Assert.IsType<BadRequestException>(Fault(() => Update(uuid, "OTHER", true, "twee")));
             var partial = Update(uuid, lockKey, true, "twee twee", taal: "eng");
             Assert.Equal(new object[] { 2, 9, "maker", "eng", lockKey }, new object[] { partial.Versie, partial.Bestandsomvang, partial.Auteur, partial.Taal, partial.Lock });
+            var untyped = docs.UpdateAsync(uuid, new EnkelvoudigInformatieObjectWithLockData { Lock = lockKey, Taal = "fry" }, true).Result;
+            Assert.Equal(new object[] { "fry", TypeUrl }, new object[] { untyped.Taal, untyped.Informatieobjecttype });
             var full = Update(uuid, lockKey, false, taal: "nld");
             Assert.Equal(new object[] { 2, null, "nld" }, new object[] { full.Versie, full.Auteur, full.Taal });
             Assert.Contains("can not be updated", Fault(() => docs.UpdateAsync(uuid, new EnkelvoudigInformatieObjectWithLockData { Lock = lockKey, Informatieobjecttype = TypeUrl.Replace("d1", "d2") }, true).Wait()).Message);
@@ -189,6 +193,7 @@ namespace Dorneno.Tests
             Assert.Equal(new object[] { zaak.Url, ObjectInformatieObjectObjectType.zaak }, new object[] { link.Object.ToString(), link.ObjectType });
             Assert.Equal(zaak.Url, links.ReadAsync(uuid).Result.Object.ToString());
             Assert.Equal(zaak.Url, links.ListAsync(new Uri(zaak.Url), document).Result.Single().Object.ToString());
+            Assert.Equal(zaak.Url, links.ListAsync(new Uri(zaak.Url), null).Result.Single().Object.ToString());
         }
 
         [Fact]

@@ -250,9 +250,14 @@ namespace Dorneno.Zgw.Drc.Services {
             // "exe|bat" becomes "|exe|bat|", and ".EXE" matches as "|exe|".
             DornenoGlobal.AddPipeIfMissing(ref disallowedFileExtensions);
             
-            if (disallowedFileExtensions.ToLower().IndexOf("|" + fileInfo.Extension.Replace(".", string.Empty).Trim().ToLower() + "|") > -1)
+            // The type's extension and the file name's own one are both checked, since the file is
+            // stored under that name.
+            foreach (string extension in new[] { fileInfo.Extension, Path.GetExtension(fileInfo.FileName) })
             {
-                throw new BadRequestException("Specified file type " + fileInfo.Extension + " is disallowed, request can't be processed.");
+                if (!string.IsNullOrEmpty(extension) && disallowedFileExtensions.ToLower().IndexOf("|" + extension.Replace(".", string.Empty).Trim().ToLower() + "|") > -1)
+                {
+                    throw new BadRequestException("Specified file type " + extension + " is disallowed, request can't be processed.");
+                }
             }
             return true;
         }
@@ -283,6 +288,12 @@ namespace Dorneno.Zgw.Drc.Services {
                 {
                     retVal = new MimeTypeInfo(DornenoGlobal.GetContentTypeFromExtension(fileName, "application/octet-stream"), ext);
                     retVal.FileName = fileName;
+                }
+                else
+                {
+                    // Without an extension the type comes from the content; the name gets its extension.
+                    retVal = Utility.GetMimeTypeInfoFromBase64(fileContent);
+                    retVal.FileName = fileName + retVal.Extension;
                 }
             }
             else
@@ -375,9 +386,9 @@ namespace Dorneno.Zgw.Drc.Services {
         private bool IsEnkelvoudigInformatieObjectLockedByCurrentUser(string enkelvoudigInformatieObjectItemKey, string lockKey, App app)
         {
             string enkelvoudigInformatieObjectLock = app.User.GetAppStatus(enkelvoudigInformatieObjectItemKey, 1, "ENKELVOUDIGINFORMATIEOBJECTCHECKOUT");
-            // An ordinal, case-sensitive match. A user with no stored status gets null, which only
-            // matches a null key.
-            return (string.Compare(enkelvoudigInformatieObjectLock, lockKey) == 0);
+            // An ordinal, case-sensitive match. A missing key never matches, so a user with no stored
+            // status (null) cannot pass without a key.
+            return !string.IsNullOrEmpty(lockKey) && (string.Compare(enkelvoudigInformatieObjectLock, lockKey) == 0);
         }
 
         public async Task<EnkelvoudigInformatieObjectWithLockData> UpdateAsync(Guid uuid, EnkelvoudigInformatieObjectWithLockData body, bool isPartialUpdate)
@@ -405,8 +416,9 @@ namespace Dorneno.Zgw.Drc.Services {
             try
             {
                 // The type must stay unchanged, so this validation runs before any field is mapped
-                // onto the items.
-                this.ValidateInformatieobjecttype(itemDocument, body, this.App);
+                // onto the items. A partial update without a type keeps the stored one.
+                if (!isPartialUpdate || body.Informatieobjecttype != null)
+                    this.ValidateInformatieobjecttype(itemDocument, body, this.App);
 
                 EnkelvoudigInformatieMapper.SetBlobDornenoItem(body, itemBlob, isPartialUpdate);
                 EnkelvoudigInformatieMapper.SetDocumentDornenoItem(body, itemDocument, isPartialUpdate);

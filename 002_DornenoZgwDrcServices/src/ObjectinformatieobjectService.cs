@@ -88,8 +88,19 @@ namespace Dorneno.Zgw.Drc.Services
         objectkey = Utility.ToItemKey(GetObjectKeyFromUrl(@object));
       }
 
-      // The informatieobject address is required; its uuid is parsed relative to the drcRootUri
-      // entry.
+      // With the object address alone, the links of that zaak are listed: the first blob of each
+      // related document.
+      if (informatieobject == null && @object != null)
+      {
+        objectItem = _zgwItemSvc.GetItem(objectkey, string.Empty);
+        if (string.Compare(objectItem.ItemType, "FOLDER") == 0)
+          foreach (IDornenoItemBlob linkedBlob in ServiceCommon.GetLinkedInformatieObjectInfo((IDornenoItemFolder)objectItem, App, true).Keys)
+            objectinformatieobjects.Add(ObjectinformatieobjectMapper.GetObjectinformatieobject(linkedBlob, objectkey, true, App, zgwUriDict));
+        return await Task.FromResult(objectinformatieobjects).ConfigureAwait(true);
+      }
+
+      // Otherwise the informatieobject address is required; its uuid is parsed relative to the
+      // drcRootUri entry.
       var informationobjectUuid = Utility.GetUuidFromUrl(this.zgwUriDict["drcRootUri"], informatieobject, "/enkelvoudiginformatieobjecten/");
       IDornenoItemBlob blobItem = _zgwItemSvc.GetItem(informationobjectUuid, "BLOB") as IDornenoItemBlob;
 
