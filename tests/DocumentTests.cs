@@ -100,6 +100,7 @@ namespace Dorneno.Tests
                 table.Rows.Add(table.Rows.Count + 1, row);
             var ds = new DataSet();
             ds.Tables.Add(table);
+            Assert.Null(new DataSet { Tables = { new DataTable() } }.GetVersionFileRowByClosestModifiedDate(DateTime.Now));
             Func<string, object> pick = date => ds.GetVersionFileRowByClosestModifiedDate(DateTime.Parse(date))["VersionMajor"];
             Assert.Equal(new object[] { 1, 2, 3, 3 }, new[] { pick("2024-01-01T10:04:00"), pick("2024-01-01T10:05:00"), pick("2024-01-01T10:16:00"), pick("2025-01-01") });
         }
@@ -194,6 +195,8 @@ namespace Dorneno.Tests
             Assert.Equal(zaak.Url, links.ReadAsync(uuid).Result.Object.ToString());
             Assert.Equal(zaak.Url, links.ListAsync(new Uri(zaak.Url), document).Result.Single().Object.ToString());
             Assert.Equal(zaak.Url, links.ListAsync(new Uri(zaak.Url), null).Result.Single().Object.ToString());
+            var blob = (Dorneno.DornenoItem.IDornenoItemBlob)Dorneno.DornenoItem.DornenoItem.GetIDornenoItemFromKey(uuid.ToString().ToUpperInvariant(), links.App, "BLOB");
+            Assert.Equal(ZgwFixture.Root + "/besluiten/" + uuid, blob.GetObjectinformatieobject(uuid.ToString(), false, links.App, ((BaseApiService)links).zgwUriDict).Object.ToString());
         }
 
         [Fact]

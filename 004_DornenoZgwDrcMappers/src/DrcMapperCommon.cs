@@ -9,12 +9,12 @@ namespace Dorneno.Zgw.Drc.Mappers
     {
         /// <summary>
         /// Picks the row whose LastModified lies closest to the searched date, in either direction.
-        /// Returns null when the set is null or has no tables.
+        /// Returns null when the set is null, has no tables or its first table has no rows.
         /// </summary>
         public static DataRow GetVersionFileRowByClosestModifiedDate(this DataSet ds, DateTime searchedRegistrationDate)
         {
             DataRow versionFileDataRow = null;
-            if (ds != null && ds.Tables.Count > 0)
+            if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
             {
                 DataRowCollection versiondataRows = ds.Tables[0].Rows;
                 // Starts from the first row so a single-row table still yields a result.

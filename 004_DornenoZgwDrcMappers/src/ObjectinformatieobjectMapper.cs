@@ -19,8 +19,8 @@ namespace Dorneno.Zgw.Drc.Mappers
             Guid objectInformatieObjectGuid = new Guid(dornenoItemBlob.ItemKey);
             response.Url = Utility.BuildEntityUrl(uriDict["drcRootUri"], objectInformatieObjectGuid, "objectinformatieobjecten");
             // Folders map to cases under "zaken". Anything else maps to a decision under the
-            // singular "besluit" path. Both keys must parse as Guids.
-            response.Object = Utility.BuildEntityUrl(uriDict["zrcRootUri"], new Guid(dornenoObjectKey), isFolder ? "zaken" : "besluit");
+            // "besluiten" collection. Both keys must parse as Guids.
+            response.Object = Utility.BuildEntityUrl(uriDict["zrcRootUri"], new Guid(dornenoObjectKey), isFolder ? "zaken" : "besluiten");
             response.ObjectType = isFolder ? ObjectInformatieObjectObjectType.zaak : ObjectInformatieObjectObjectType.besluit;
             response.Informatieobject = Utility.BuildEntityUrl(uriDict["drcRootUri"], objectInformatieObjectGuid, "enkelvoudiginformatieobjecten");
             return response;
