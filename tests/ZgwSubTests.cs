@@ -120,6 +120,9 @@ namespace Dorneno.Tests
             Assert.Equal(HttpStatusCode.Created, SetStatus(url, 3).StatusCode);
             Assert.True(IsProcessed(zaak));
             Assert.Equal(new DateTime(2024, 7, 3, 10, 0, 0), (DateTime)ZgwFixture.Json(f.Send(HttpMethod.Get, url))["einddatum"]);
+            Assert.Equal(HttpStatusCode.Created, SetStatus(url, 2).StatusCode);
+            Assert.False(IsProcessed(zaak));
+            Assert.Equal(JTokenType.Null, ZgwFixture.Json(f.Send(HttpMethod.Get, url))["einddatum"].Type);
         }
 
         [Fact]

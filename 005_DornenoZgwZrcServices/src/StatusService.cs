@@ -51,9 +51,9 @@ namespace Dorneno.Zgw.Zrc.Services
             IDornenoItemFolder zaakFolder = _zgwItemSvc.GetCase(caseId);
             ZtcInfo ztcInfo = ZtcCommon.GetZtcCaseTypeInfo(zaakFolder);
             CaseTypeStatus requestStatusType = ztcInfo?.CaseType?.CaseTypeStatusses?.Statusses?.Where(r => string.Compare(statusTypeId.ToString(), r.StatusId, true) == 0)?.FirstOrDefault();
-            // Max over an empty status list would throw; when the case type info is missing, this
-            // is null and the lookup above is null too, so "Status not found" is thrown.
-            int? maxStatusValue = ztcInfo?.CaseType?.CaseTypeStatusses?.Statusses?.Max(s => s.Sequence);
+            // Null when the status list is empty or the case type info is missing; the lookup above
+            // is null then too, so "Status not found" is thrown.
+            int? maxStatusValue = ztcInfo?.CaseType?.CaseTypeStatusses?.Statusses?.Max(s => (int?)s.Sequence);
 
             if (requestStatusType == null)
             {
@@ -84,6 +84,13 @@ namespace Dorneno.Zgw.Zrc.Services
                 zaakFolder.SetItemFieldForFieldMap(statusBody.DatumStatusGezet, "einddatum", false, false, false);
                 // Math macros are turned off on the closing commit.
                 zaakFolder.DisableMathMacros = true;
+            }
+            else if (zaakFolder.IsProcessed)
+            {
+                // Any other status reopens a processed case: it is no longer processed and has no
+                // end date.
+                zaakFolder.ItemDataRow["PROCESSED"] = "0";
+                zaakFolder.SetItemFieldForFieldMap(null, "einddatum", false, false, false);
             }
 
             // The status is stored as the status type's description, the same way the result is
