@@ -156,6 +156,12 @@ namespace Dorneno.Zgw.Zrc.Web.Controllers
                 throw new BadRequestException("Object details are missing.");
             }
 
+            // The link's uuid is its informatieobject's uuid, so the body may not name another one.
+            if (body.Informatieobject != null && Utility.GetUuidFromUrl(ServiceContext.ZgwUriDict["drcRootUri"], body.Informatieobject, "/enkelvoudiginformatieobjecten/") != uuid)
+            {
+                throw new BadRequestException("Informatieobject passed in body does not match the uuid passed as parameter");
+            }
+
             ZrcAuthService.AuthorizeLinkCaseToCaseDocumentUpdateAsync(body.Zaak);
 
             return await ZaakinformatieobjectenService.UpdateAsync(body);
@@ -184,6 +190,12 @@ namespace Dorneno.Zgw.Zrc.Web.Controllers
             if (body == null)
             {
                 throw new BadRequestException("Object details are missing.");
+            }
+
+            // The link's uuid is its informatieobject's uuid, so the body may not name another one.
+            if (body.Informatieobject != null && Utility.GetUuidFromUrl(ServiceContext.ZgwUriDict["drcRootUri"], body.Informatieobject, "/enkelvoudiginformatieobjecten/") != uuid)
+            {
+                throw new BadRequestException("Informatieobject passed in body does not match the uuid passed as parameter");
             }
 
             ZrcAuthService.AuthorizeLinkCaseToCaseDocumentUpdateAsync(body.Zaak);
