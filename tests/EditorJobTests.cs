@@ -183,6 +183,20 @@ namespace Dorneno.Tests
                 DornenoLogObject own = (DornenoLogObject)logObjects["DornenoAdmin"];
                 own.ProfilingEnabled = true;
                 Assert.Equal("1", kit.Sql("SELECT SESSION_VALUE FROM GLOBAL_VAR WHERE SESSION_VARIABLE = 'SERVER_ISPROFILING'"));
+                string sLog = Path.Combine(kit.Dir, "log files", "big.log"), sPad = Path.Combine(kit.Dir, "pad.sh"), sArgs = Path.Combine(kit.Dir, "args.txt");
+                Directory.CreateDirectory(Path.GetDirectoryName(sLog));
+                using (FileStream fs = File.Create(sLog)) fs.SetLength(10485761);
+                File.WriteAllText(sPad, "#!/bin/sh\nprintf '%s\\n' \"$@\" > " + sArgs + ".tmp && mv " + sArgs + ".tmp " + sArgs + "\n");
+                System.Diagnostics.Process.Start("chmod", "+x " + sPad).WaitForExit();
+                const string sWordPad = @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\WORDPAD.EXE";
+                Microsoft.Win32.Registry.SetValue(sWordPad, "", sPad);
+                try
+                {
+                    EditorKit.Call(main, "OpenLog", sLog);
+                    for (int i = 0; i < 100 && !File.Exists(sArgs); i++) System.Threading.Thread.Sleep(50);
+                    Assert.Equal(sLog + "\n", File.ReadAllText(sArgs));
+                }
+                finally { Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(sWordPad.Substring(19)); }
             }
         }
 

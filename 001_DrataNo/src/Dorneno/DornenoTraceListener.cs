@@ -102,8 +102,8 @@ namespace Dorneno
 			}
 			else
 			{
-				// A null object here throws on ToString before anything is logged.
-				Write(o.ToString(), category);
+				// A null object is written as an empty message.
+				Write(Convert.ToString(o), category);
 			}
 		}
 
@@ -221,6 +221,11 @@ namespace Dorneno
                 }
 
                 sw.Close();
+			}
+			else
+			{
+				// A dropped repeat releases its frame as well, so the next line names its own caller.
+				m_StackFrame = null;
 			}
 		}
 

@@ -162,7 +162,7 @@ namespace DrataNo
 				}
 
 				// A missing key makes RemoveChild throw, which is reported as false.
-				node.RemoveChild (node.SelectSingleNode ("//add[@key=" + ToXPathLiteral(elementKey) + "]"));
+				node.RemoveChild (node.SelectSingleNode ("add[@key=" + ToXPathLiteral(elementKey) + "]"));
 				
 				//save
 				saveConfigDoc(cfgDoc);

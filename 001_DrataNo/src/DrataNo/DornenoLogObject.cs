@@ -814,7 +814,7 @@ namespace DrataNo
 					if (bUseProfiling)
 					{
 						registrySettings = (RegistrySettings)this.ProfilingSettings;
-						if (string.Compare(registrySettings.Type, "bool", true)==0 || string.Compare(registrySettings.Type, "dword", true)==0)
+						if (string.Compare(registrySettings.Type, "bool", true)==0 || string.Compare(registrySettings.Type, "dword", true)==0 || string.Compare(registrySettings.Type, "reg_dword", true)==0)
 						{
 							this.ProfilingPathReadonly = true;
 						}
@@ -826,7 +826,7 @@ namespace DrataNo
 					else
 					{
 						registrySettings = (RegistrySettings)this.LogfileSettings;
-						if (string.Compare(registrySettings.Type, "bool", true)==0 || string.Compare(registrySettings.Type, "dword", true)==0) 
+						if (string.Compare(registrySettings.Type, "bool", true)==0 || string.Compare(registrySettings.Type, "dword", true)==0 || string.Compare(registrySettings.Type, "reg_dword", true)==0) 
 						{
 							this.LogFilePathReadonly = true;
 						}

@@ -586,7 +586,7 @@ namespace DrataNo
             {
                 m_bAdfsException = false;
 
-                Dorneno.ADFS.Forms.AdfsLoginForm frm = new Dorneno.ADFS.Forms.AdfsLoginForm(@"/AdfsLoginResult.ashx");
+                using Dorneno.ADFS.Forms.AdfsLoginForm frm = new Dorneno.ADFS.Forms.AdfsLoginForm(@"/AdfsLoginResult.ashx");
                 frm.Config = Application.Config.Adfs;
                 frm.PrefillUserName = txtUser.Text;
                 frm.ShowDialog(this);

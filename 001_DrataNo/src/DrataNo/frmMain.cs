@@ -591,8 +591,10 @@ namespace DrataNo
             this.pgConfig.Refresh();
           }
         }
-        catch
+        catch (Exception ex)
         {
+          Trace.Write(ex);
+          MessageBox.Show(this, "Copying the settings failed: " + ex.Message, "Copy Settings", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
       }
     }
@@ -612,6 +614,7 @@ namespace DrataNo
         if (strmXml != null)
         {
           xmldocApps.Load(strmXml);
+          strmXml.Dispose();
 
           m_alLogObjects.Clear();
 
@@ -1110,7 +1113,7 @@ namespace DrataNo
 
         if (!string.IsNullOrEmpty(wordPadPath))
         {
-          Process.Start(wordPadPath, sFile);
+          Process.Start(wordPadPath, "\"" + sFile + "\"");
           return;
         }
       }
