@@ -42,7 +42,7 @@ namespace Dorneno.Tests
                 foreach (string seed in new[] { "seed.sql", "seed-zgw.sql" })
                     using (var cmd = conn.CreateCommand()) { cmd.CommandText = File.ReadAllText(Path.Combine(repo, "stubs/sample", seed)); cmd.ExecuteNonQuery(); }
             }
-            JObject clients = JObject.Parse(File.ReadAllText(Path.Combine(repo, "003_DornenoZgwZrcWebControllers/zgw-clients.json")));
+            JObject clients = JObject.Parse(File.ReadAllText(Path.Combine(repo, "Zgw/Zrc/Web/zgw-clients.json")));
             ((JArray)clients["clients"]).Add(NewClient("zgw-bijwerken", ZaakType1, "zaakvertrouwelijk", "zaken.lezen", "zaken.bijwerken"));
             ((JArray)clients["clients"]).Add(NewClient("zgw-laag", ZaakType2, "openbaar", "zaken.lezen"));
             File.WriteAllText(Path.Combine(Dir, "clients.json"), clients.ToString());

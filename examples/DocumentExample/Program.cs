@@ -66,7 +66,7 @@ namespace Dorneno.Zgw.Examples
         public static int Main(string[] args)
         {
             // The web app's settings, its relative paths taken from its folder.
-            string web = Path.GetFullPath(args.Length > 0 ? args[0] : "003_DornenoZgwZrcWebControllers");
+            string web = Path.GetFullPath(args.Length > 0 ? args[0] : "Zgw/Zrc/Web");
             var settings = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = Path.Combine(web, "Web.config") }, ConfigurationUserLevel.None).AppSettings.Settings;
             var values = new NameValueCollection();
             foreach (KeyValueConfigurationElement setting in settings)

@@ -5,4 +5,4 @@ set -e
 ROOT="$(cd "$(dirname "$0")/../.." && pwd)"
 . "$ROOT/stubs/sample/prepare-run.sh"
 [ -f "$ROOT/examples/DocumentExample/bin/DocumentExample.exe" ] || dotnet build "$ROOT/examples/DocumentExample/DocumentExample.csproj" -c Release -nologo -v q
-exec mono "$ROOT/examples/DocumentExample/bin/DocumentExample.exe" "$ROOT/003_DornenoZgwZrcWebControllers"
+exec mono "$ROOT/examples/DocumentExample/bin/DocumentExample.exe" "$ROOT/Zgw/Zrc/Web"

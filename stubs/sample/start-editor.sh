@@ -9,6 +9,6 @@ mkdir -p "$RUN/web"
 [ -f "$RUN/web/web.config" ] || cp "$ROOT/stubs/sample/web.config" "$RUN/web/"
 cd "$ROOT"
 if [ -z "$DISPLAY" ]; then
-  exec xvfb-run -a mono 001_DrataNo/bin/Release/net48/DrataNo.exe "$@"
+  exec xvfb-run -a mono DrataNo/bin/Release/net48/DrataNo.exe "$@"
 fi
-exec mono 001_DrataNo/bin/Release/net48/DrataNo.exe "$@"
+exec mono DrataNo/bin/Release/net48/DrataNo.exe "$@"

@@ -1,5 +1,5 @@
 #!/bin/bash
-# Starts the case-registration API (003, built by build-and-test.sh or dotnet build) under
+# Starts the case-registration API (Zgw/Zrc/Web, built by build-and-test.sh or dotnet build) under
 # fastcgi-mono-server4 (127.0.0.1:9000) behind nginx (http://127.0.0.1:8080), on the sample
 # configuration in run/ at the project's root, shared with start-editor.sh (created and seeded
 # when absent).
@@ -7,7 +7,7 @@
 set -e
 ROOT="$(cd "$(dirname "$0")/../.." && pwd)"
 RUN="$ROOT/run"
-WEB="$ROOT/003_DornenoZgwZrcWebControllers"
+WEB="$ROOT/Zgw/Zrc/Web"
 stop() {
   for P in nginx fastcgi; do
     [ -f "$RUN/$P.pid" ] && kill "$(cat "$RUN/$P.pid")" 2>/dev/null || true
