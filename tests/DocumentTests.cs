@@ -20,7 +20,7 @@ using Xunit;
 namespace Dorneno.Tests
 {
     /// <summary>
-    /// The document services (D1-D8) on the fixture's sample data, each created by the web start's
+    /// The document services on the fixture's sample data, each created by the web start's
     /// resolver and started with the context a controller builds.
     /// </summary>
     [Collection("Zgw")]
@@ -65,7 +65,7 @@ namespace Dorneno.Tests
         private static string Text(FileResponse file) { using (var r = new StreamReader(file.Stream)) return r.ReadToEnd(); }
 
         [Fact]
-        public void D1_CreateTypesAndRefusals()
+        public void CreateTypesAndRefusals()
         {
             var created = docs.ReadAsync(Create("inhoud"), null, null).Result;
             Assert.Equal(new object[] { "T", 1, 6, "text/plain", "a.txt" }, new object[] { created.Titel, created.Versie, created.Bestandsomvang, created.Formaat, created.Bestandsnaam });
@@ -77,7 +77,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void D2_ReadByVersieAndRegistratieOp()
+        public void ReadByVersieAndRegistratieOp()
         {
             Guid uuid = Create("een");
             Update(uuid, Lock(uuid), true, "twee twee");
@@ -91,7 +91,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void D2_ClosestModifiedDateLaterRowWinsTie()
+        public void ClosestModifiedDateLaterRowWinsTie()
         {
             var table = new DataTable();
             table.Columns.Add("VersionMajor", typeof(int));
@@ -106,7 +106,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void D3_DownloadFileAndDatabaseStorage()
+        public void DownloadFileAndDatabaseStorage()
         {
             Guid uuid = Create("een");
             Update(uuid, Lock(uuid), true, "twee twee");
@@ -135,7 +135,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void D4_OnlyTheLockKeyUnlocks()
+        public void OnlyTheLockKeyUnlocks()
         {
             Guid uuid = Create();
             string lockKey = Lock(uuid);
@@ -149,7 +149,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void D5_UpdateUnderTheLockAndTheMemo()
+        public void UpdateUnderTheLockAndTheMemo()
         {
             Guid uuid = Create("een");
             Assert.IsType<BadRequestException>(Fault(() => Update(uuid, null, true, "twee")));
@@ -166,7 +166,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void D6_ListFilteredAndPaged()
+        public void ListFilteredAndPaged()
         {
             Guid[] created = { Create(bron: "111222333"), Create(bron: "111222333"), Create(bron: "111222333") };
             var page1 = docs.List(null, "111222333").Result;
@@ -182,10 +182,10 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void D7_LinkToAZaakNotABesluit()
+        public void LinkToAZaakNotABesluit()
         {
             Guid uuid = Create();
-            var zaak = Service<IZaakService>().CreateAsync(new Zaak { Identificatie = "D7", Bronorganisatie = "002220647", Zaaktype = ZgwFixture.ZaakType1 }).Result;
+            var zaak = Service<IZaakService>().CreateAsync(new Zaak { Identificatie = "LINK", Bronorganisatie = "002220647", Zaaktype = ZgwFixture.ZaakType1 }).Result;
             var links = Service<IObjectinformatieobjectService>();
             var document = new Uri("http://127.0.0.1:8080/drcapi/v1/enkelvoudiginformatieobjecten/" + uuid);
             Assert.IsType<NotImplementedException>(Fault(() => links.CreateAsync(new ObjectInformatieObject { Object = new Uri(zaak.Url), Informatieobject = document, ObjectType = ObjectInformatieObjectObjectType.besluit }).Wait()));
@@ -200,7 +200,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void D8_AccessChecks()
+        public void AccessChecks()
         {
             Guid uuid = Create();
             var document = new Uri("http://127.0.0.1:8080/drcapi/v1/enkelvoudiginformatieobjecten/" + uuid);

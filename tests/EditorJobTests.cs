@@ -1,4 +1,4 @@
-// One test per job of the configuration editor (C1-C16) that can run headless under Xvfb.
+// One test per job of the configuration editor that can run headless under Xvfb.
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -16,7 +16,7 @@ namespace Dorneno.Tests
     public class EditorJobTests
     {
         [Fact]
-        public void C1_OnlyAnAdministratorWithTheRightPasswordLogsIn()
+        public void OnlyAnAdministratorWithTheRightPasswordLogsIn()
         {
             using (EditorKit kit = new EditorKit())
             {
@@ -40,7 +40,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void C5_StartWidensTheUserKeyOnceAndTracesIt()
+        public void StartWidensTheUserKeyOnceAndTracesIt()
         {
             using (EditorKit kit = new EditorKit())
             {
@@ -51,7 +51,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void C3_UserWithoutPasswordLoginGoesThroughAdfs()
+        public void UserWithoutPasswordLoginGoesThroughAdfs()
         {
             using (EditorKit kit = new EditorKit())
             {
@@ -68,7 +68,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void C4_OnlineModeListsTheCustomersOfTheSetting()
+        public void OnlineModeListsTheCustomersOfTheSetting()
         {
             string sIni = "[DornenoAdmin]\nACTIVECONFIG=ONL\n[Config List]\nCONFIG=ONL\n[ONL]\nDESCRIPTION=Online one\nCONNECT=SERVER=x;DATABASE=cust1\n";
             using (EditorKit kit = new EditorKit(sIni))
@@ -89,7 +89,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void C6_SearchFiltersAndAChangedSettingIsStored()
+        public void SearchFiltersAndAChangedSettingIsStored()
         {
             using (EditorKit kit = new EditorKit())
             {
@@ -110,7 +110,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void C7_CopyAsksFirstAndCopiesThePrefixRows()
+        public void CopyAsksFirstAndCopiesThePrefixRows()
         {
             using (EditorKit kit = new EditorKit())
             {
@@ -137,7 +137,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void C8_ExportedSettingsImportBack()
+        public void ExportedSettingsImportBack()
         {
             using (EditorKit kit = new EditorKit())
             {
@@ -153,7 +153,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void C9_UpgradeRunsTheIndexScripts()
+        public void UpgradeRunsTheIndexScripts()
         {
             using (EditorKit kit = new EditorKit())
             {
@@ -169,7 +169,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void C10_LoggingListShowsEveryApplicationAndOwnProfilingUsesConfig()
+        public void LoggingListShowsEveryApplicationAndOwnProfilingUsesConfig()
         {
             using (EditorKit kit = new EditorKit())
             {
@@ -201,7 +201,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void C11_LicenceIsRefused()
+        public void LicenceIsRefused()
         {
             using (EditorKit kit = new EditorKit())
             {
@@ -219,7 +219,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void C12_C14_AdfsTabAndSettingsSavedAtClose()
+        public void AdfsTabAndSettingsSavedAtClose()
         {
             using (EditorKit kit = new EditorKit())
             {
@@ -240,7 +240,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void C13_AuditEditorOpensTheDialogAndCancelKeepsTheValue()
+        public void AuditEditorOpensTheDialogAndCancelKeepsTheValue()
         {
             using (EditorKit kit = new EditorKit())
             {
@@ -267,7 +267,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void C15_SigningProvidersArriveInTheGrid()
+        public void SigningProvidersArriveInTheGrid()
         {
             using (EditorKit kit = new EditorKit())
             {
@@ -280,7 +280,7 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void C16_TraceGoesToTheDayFileAndDropsARepeatedLine()
+        public void TraceGoesToTheDayFileAndDropsARepeatedLine()
         {
             string sDir = Path.Combine(Path.GetTempPath(), "trace-" + Guid.NewGuid().ToString("N"));
             DornenoTraceListener listener = new DornenoTraceListener("Test", sDir);

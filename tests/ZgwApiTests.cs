@@ -105,25 +105,25 @@ namespace Dorneno.Tests
         public ZgwZakenJobTests(ZgwFixture fixture) { f = fixture; }
 
         [Fact]
-        public void Z1_CreateZaak()
+        public void CreateZaak()
         {
-            var response = f.Send(HttpMethod.Post, "/zaken", new { identificatie = "Z1", bronorganisatie = "002220647", zaaktype = ZgwFixture.ZaakType1, startdatum = "2024-02-01" });
+            var response = f.Send(HttpMethod.Post, "/zaken", new { identificatie = "NEW", bronorganisatie = "002220647", zaaktype = ZgwFixture.ZaakType1, startdatum = "2024-02-01" });
             Assert.Equal(HttpStatusCode.Created, response.StatusCode);
             JObject zaak = ZgwFixture.Json(response);
             Assert.Equal((string)zaak["url"], response.Headers.Location.ToString());
-            Assert.Equal("Z1", (string)zaak["identificatie"]);
+            Assert.Equal("NEW", (string)zaak["identificatie"]);
             Assert.Equal("002220647", (string)zaak["bronorganisatie"]);
             Assert.Equal(ZgwFixture.ZaakType1, (string)zaak["zaaktype"]);
-            Assert.Equal(HttpStatusCode.BadRequest, f.Send(HttpMethod.Post, "/zaken", new { identificatie = "Z1b" }).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, f.Send(HttpMethod.Post, "/zaken", new { identificatie = "NEW-B" }).StatusCode);
             Assert.Equal(HttpStatusCode.BadRequest, f.Send(HttpMethod.Post, "/zaken", new { zaaktype = ZgwFixture.ZaakType1 }, crs: false).StatusCode);
             Assert.Equal(HttpStatusCode.Forbidden, f.Send(HttpMethod.Post, "/zaken", new { zaaktype = ZgwFixture.ZaakType1 }, "zgw-lezen").StatusCode);
             Assert.Equal(HttpStatusCode.Forbidden, f.Send(HttpMethod.Post, "/zaken", new { zaaktype = ZgwFixture.ZaakType1 }, null).StatusCode);
         }
 
         [Fact]
-        public void Z2_ReadZaak()
+        public void ReadZaak()
         {
-            JObject created = f.Create("Z2", archiefnominatie: "blijvend_bewaren");
+            JObject created = f.Create("READ", archiefnominatie: "blijvend_bewaren");
             var response = f.Send(HttpMethod.Get, (string)created["url"]);
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.True(JToken.DeepEquals(created, ZgwFixture.Json(response)));
@@ -132,45 +132,45 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void Z3_UpdateZaak()
+        public void UpdateZaak()
         {
-            string url = (string)f.Create("Z3")["url"];
-            JObject patched = ZgwFixture.Json(f.Send(new HttpMethod("PATCH"), url, new { identificatie = "Z3", zaaktype = ZgwFixture.ZaakType1, toelichting = "Via app" }));
+            string url = (string)f.Create("UPDATE")["url"];
+            JObject patched = ZgwFixture.Json(f.Send(new HttpMethod("PATCH"), url, new { identificatie = "UPDATE", zaaktype = ZgwFixture.ZaakType1, toelichting = "Via app" }));
             Assert.Equal("Via app", (string)patched["toelichting"]);
             Assert.Equal("Losse tegel", (string)patched["omschrijving"]);
-            JObject put = ZgwFixture.Json(f.Send(HttpMethod.Put, url, new { identificatie = "Z3", zaaktype = ZgwFixture.ZaakType1, omschrijving = "Tegel vervangen" }));
+            JObject put = ZgwFixture.Json(f.Send(HttpMethod.Put, url, new { identificatie = "UPDATE", zaaktype = ZgwFixture.ZaakType1, omschrijving = "Tegel vervangen" }));
             Assert.Equal("Tegel vervangen", (string)put["omschrijving"]);
             Assert.Equal(JTokenType.Null, put["toelichting"].Type);
             Assert.Equal(JTokenType.Null, put["startdatum"].Type);
             Assert.Equal(put.ToString(), ZgwFixture.Json(f.Send(HttpMethod.Get, url)).ToString());
             Assert.Equal(HttpStatusCode.BadRequest, f.Send(HttpMethod.Put, url, new { identificatie = "other", zaaktype = ZgwFixture.ZaakType1 }).StatusCode);
-            Assert.Equal(HttpStatusCode.BadRequest, f.Send(new HttpMethod("PATCH"), url, new { identificatie = "Z3", zaaktype = ZgwFixture.ZaakType2 }).StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, f.Send(new HttpMethod("PATCH"), url, new { identificatie = "UPDATE", zaaktype = ZgwFixture.ZaakType2 }).StatusCode);
         }
 
         [Fact]
-        public void Z4_DeleteZaak()
+        public void DeleteZaak()
         {
-            string url = (string)f.Create("Z4")["url"];
+            string url = (string)f.Create("DELETE")["url"];
             Assert.Equal(HttpStatusCode.NoContent, f.Send(HttpMethod.Delete, url).StatusCode);
             Assert.Equal(HttpStatusCode.NotFound, f.Send(HttpMethod.Get, url).StatusCode);
         }
 
         [Fact]
-        public void Z5_ListZaken()
+        public void ListZaken()
         {
-            f.Create("Z5-A", startdatum: "2023-01-10", archiefnominatie: "vernietigen");
-            f.Create("Z5-B", startdatum: "2023-05-20", archiefnominatie: "blijvend_bewaren");
-            f.Create("Z5-C", ZgwFixture.ZaakType2, "2023-03-15", "blijvend_bewaren");
+            f.Create("LIST-A", startdatum: "2023-01-10", archiefnominatie: "vernietigen");
+            f.Create("LIST-B", startdatum: "2023-05-20", archiefnominatie: "blijvend_bewaren");
+            f.Create("LIST-C", ZgwFixture.ZaakType2, "2023-03-15", "blijvend_bewaren");
             Func<string, string, string[]> ids = (query, client) => ZgwFixture.Json(f.Send(HttpMethod.Get, "/zaken?startdatum__lt=2024-01-01&" + query, client: client))["results"].Select(z => (string)z["identificatie"]).ToArray();
-            Assert.Equal(new[] { "Z5-B" }, ids("identificatie=Z5-B", "zgw-all"));
-            Assert.Equal(new[] { "Z5-C", "Z5-B" }, ids("startdatum__gte=2023-03-15&ordering=startdatum", "zgw-all"));
-            Assert.Equal(new[] { "Z5-C", "Z5-B" }, ids("archiefnominatie__in=blijvend_bewaren&ordering=startdatum", "zgw-all"));
+            Assert.Equal(new[] { "LIST-B" }, ids("identificatie=LIST-B", "zgw-all"));
+            Assert.Equal(new[] { "LIST-C", "LIST-B" }, ids("startdatum__gte=2023-03-15&ordering=startdatum", "zgw-all"));
+            Assert.Equal(new[] { "LIST-C", "LIST-B" }, ids("archiefnominatie__in=blijvend_bewaren&ordering=startdatum", "zgw-all"));
             JObject page1 = ZgwFixture.Json(f.Send(HttpMethod.Get, "/zaken?startdatum__lt=2024-01-01&ordering=startdatum"));
             Assert.Equal(3, (int)page1["count"]);
-            Assert.Equal(new[] { "Z5-A", "Z5-C" }, page1["results"].Select(z => (string)z["identificatie"]));
-            Assert.Equal(new[] { "Z5-B" }, ids("ordering=startdatum&page=2", "zgw-all"));
+            Assert.Equal(new[] { "LIST-A", "LIST-C" }, page1["results"].Select(z => (string)z["identificatie"]));
+            Assert.Equal(new[] { "LIST-B" }, ids("ordering=startdatum&page=2", "zgw-all"));
             Assert.Equal(HttpStatusCode.BadRequest, f.Send(HttpMethod.Get, "/zaken?identificatie=none&page=2").StatusCode);
-            Assert.Equal(new[] { "Z5-A", "Z5-B" }, ids("ordering=startdatum", "zgw-lezen"));
+            Assert.Equal(new[] { "LIST-A", "LIST-B" }, ids("ordering=startdatum", "zgw-lezen"));
         }
     }
 }

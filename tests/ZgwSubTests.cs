@@ -10,7 +10,7 @@ using Xunit;
 namespace Dorneno.Tests
 {
     /// <summary>
-    /// The case's sub-resources (Z6-Z10) in memory, over the sample data, plus one test client:
+    /// The case's sub-resources in memory, over the sample data, plus one test client:
     /// zgw-status (read, update and add statuses on case type 1).
     /// </summary>
     [Collection("Zgw")]
@@ -59,21 +59,21 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void Z6_BesluitenOfAZaak()
+        public void BesluitenOfAZaak()
         {
             JArray besluiten = List(SampleZaak + "/besluiten", "zgw-lezen");
             Assert.Equal(new[] { "b1000000-0000-4000-8000-000000000001", "b1000000-0000-4000-8000-000000000002" }, besluiten.Select(b => (string)b["uuid"]));
             JObject besluit = ZgwFixture.Json(f.Send(HttpMethod.Get, (string)besluiten[1]["url"]));
             Assert.True(JToken.DeepEquals(besluiten[1], besluit));
             Assert.Equal(HttpStatusCode.NotFound, f.Send(HttpMethod.Get, SampleZaak + "/besluiten/b0000000-0000-4000-8000-000000000001").StatusCode);
-            string zaak2 = (string)f.Create("Z6-T2", ZgwFixture.ZaakType2)["url"];
+            string zaak2 = (string)f.Create("BESLUIT-T2", ZgwFixture.ZaakType2)["url"];
             Assert.Equal(HttpStatusCode.Forbidden, f.Send(HttpMethod.Get, zaak2 + "/besluiten", client: "zgw-lezen").StatusCode);
         }
 
         [Fact]
-        public void Z7_EigenschappenOfAZaak()
+        public void EigenschappenOfAZaak()
         {
-            string zaak = (string)f.Create("Z7")["url"];
+            string zaak = (string)f.Create("EIGENSCHAP")["url"];
             var response = f.Send(HttpMethod.Post, zaak + "/zaakeigenschappen", new { zaak, eigenschap = Ztc + "/eigenschappen/e1000000-0000-4000-8000-000000000001", waarde = "Dorpsstraat 1" });
             Assert.Equal(HttpStatusCode.Created, response.StatusCode);
             JObject created = ZgwFixture.Json(response);
@@ -88,9 +88,9 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void Z8_StatussenSetListAndReadWithETag()
+        public void StatussenSetListAndReadWithETag()
         {
-            string zaak = (string)f.Create("Z8")["url"];
+            string zaak = (string)f.Create("STATUS")["url"];
             var response = SetStatus(zaak, 2);
             Assert.Equal(HttpStatusCode.Created, response.StatusCode);
             JObject status = ZgwFixture.Json(response);
@@ -110,7 +110,7 @@ namespace Dorneno.Tests
         [Fact]
         public void LastStatusClosesTheZaakOnlyWithAResult()
         {
-            JObject zaak = f.Create("Z8-close");
+            JObject zaak = f.Create("STATUS-CLOSE");
             string url = (string)zaak["url"];
             Assert.Equal(HttpStatusCode.BadRequest, SetStatus(url, 3).StatusCode);
             Assert.Equal(JTokenType.Null, ZgwFixture.Json(f.Send(HttpMethod.Get, url))["status"].Type);
@@ -141,9 +141,9 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void Z9_ResultatenSetListReadUpdate()
+        public void ResultatenSetListReadUpdate()
         {
-            string zaak = (string)f.Create("Z9")["url"];
+            string zaak = (string)f.Create("RESULTAAT")["url"];
             string result = zaak.Replace("/zaken/", "/resultaten/");
             Assert.Equal(HttpStatusCode.NotFound, f.Send(HttpMethod.Get, result).StatusCode);
             Assert.Equal(HttpStatusCode.BadRequest, SetResult(HttpMethod.Post, zaak, "72000000-0000-4000-8000-000000000001").StatusCode);
@@ -157,9 +157,9 @@ namespace Dorneno.Tests
         }
 
         [Fact]
-        public void Z10_ZaakinformatieobjectLinkListReadUpdate()
+        public void ZaakinformatieobjectLinkListReadUpdate()
         {
-            string zaak = (string)f.Create("Z10")["url"];
+            string zaak = (string)f.Create("DOCUMENT")["url"];
             var link = new { zaak, informatieobject = SampleBlob, beschrijving = "Foto bij de melding" };
             Assert.Equal(HttpStatusCode.Forbidden, f.Send(HttpMethod.Post, "/zaakinformatieobjecten", link, "zgw-lezen").StatusCode);
             var response = f.Send(HttpMethod.Post, "/zaakinformatieobjecten", link);

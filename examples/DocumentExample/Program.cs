@@ -17,7 +17,7 @@ using Dorneno.Zgw.Zrc.Web;
 namespace Dorneno.Zgw.Examples
 {
     /// <summary>
-    /// Runs the document services (jobs D1-D8) once on the configuration the web app's Web.config
+    /// Runs the document services once on the configuration the web app's Web.config
     /// names, through the services its dependency resolver creates, each started with the context a
     /// controller builds, and prints what comes back.
     /// </summary>
@@ -77,10 +77,10 @@ namespace Dorneno.Zgw.Examples
 
             var documents = Service<IEnkelvoudiginformatieobjectService>();
             var drcAuth = Service<IDRCAuthorizationService>();
-            Step("D8 create check (zgw-all)", () => { drcAuth.AuthorizeInformatieObjectCreateAsync(typeUrl).Wait(); return "allowed"; });
-            Step("D1 create virus.exe", () => documents.CreateAsync(new EnkelvoudigInformatieObjectData { Titel = "Virus", Bestandsnaam = "virus.exe", Inhoud = base64("MZ"), Informatieobjecttype = typeUrl }).Result);
+            Step("create check (zgw-all)", () => { drcAuth.AuthorizeInformatieObjectCreateAsync(typeUrl).Wait(); return "allowed"; });
+            Step("create virus.exe", () => documents.CreateAsync(new EnkelvoudigInformatieObjectData { Titel = "Virus", Bestandsnaam = "virus.exe", Inhoud = base64("MZ"), Informatieobjecttype = typeUrl }).Result);
             string identificatie = null;
-            Step("D1 create", () =>
+            Step("create", () =>
             {
                 var created = documents.CreateAsync(new EnkelvoudigInformatieObjectData
                 {
@@ -91,41 +91,41 @@ namespace Dorneno.Zgw.Examples
                 return $"identificatie {created.Identificatie}, versie {created.Versie}, {created.Bestandsomvang} bytes, {created.Formaat}";
             });
             Guid uuid = new Guid(identificatie);
-            Step("D2 read", () => { var e = documents.ReadAsync(uuid, null, null).Result; return $"titel \"{e.Titel}\", auteur {e.Auteur}, versie {e.Versie}, {e.Bestandsomvang} bytes, locked {e.Locked}"; });
+            Step("read", () => { var e = documents.ReadAsync(uuid, null, null).Result; return $"titel \"{e.Titel}\", auteur {e.Auteur}, versie {e.Versie}, {e.Bestandsomvang} bytes, locked {e.Locked}"; });
             string lockKey = null;
-            Step("D4 lock", () => lockKey = documents.LockAsync(new LockEnkelvoudigInformatieObject(), uuid).Result.Lock);
-            Step("D5 update without the lock", () => documents.UpdateAsync(uuid, new EnkelvoudigInformatieObjectWithLockData { Informatieobjecttype = typeUrl, Inhoud = base64("x") }, true).Result);
-            Step("D5 partial update under the lock", () =>
+            Step("lock", () => lockKey = documents.LockAsync(new LockEnkelvoudigInformatieObject(), uuid).Result.Lock);
+            Step("update without the lock", () => documents.UpdateAsync(uuid, new EnkelvoudigInformatieObjectWithLockData { Informatieobjecttype = typeUrl, Inhoud = base64("x") }, true).Result);
+            Step("partial update under the lock", () =>
             {
                 var updated = documents.UpdateAsync(uuid, new EnkelvoudigInformatieObjectWithLockData { Lock = lockKey, Auteur = "redactie", Informatieobjecttype = typeUrl, Inhoud = base64("Tweede, langere versie.") }, true).Result;
                 return $"versie {updated.Versie}, {updated.Bestandsomvang} bytes, auteur {updated.Auteur}, titel \"{updated.Titel}\"";
             });
             DateTime registratie1 = documents.ReadAsync(uuid, 1, null).Result.BeginRegistratie;
             foreach (int? versie in new int?[] { 1, null })
-                Step($"D2 read versie {versie?.ToString() ?? "(current)"}", () => { var e = documents.ReadAsync(uuid, versie, null).Result; return $"versie {e.Versie}, {e.Bestandsomvang} bytes, registered {e.BeginRegistratie:O}, inhoud {e.Inhoud}"; });
-            Step("D2 read versie 7", () => documents.ReadAsync(uuid, 7, null).Result);
-            Step("D3 download versie 1", () => Content(documents.DownloadAsync(uuid, 1).Result));
-            Step("D3 download current", () => Content(documents.DownloadAsync(uuid).Result));
-            Step($"D3 download registratieOp {registratie1:O}", () => Content(documents.DownloadAsync(uuid, null, registratie1.ToString("O")).Result));
-            Step("D4 unlock with another key", () => { documents.UnlockAsync(new UnlockEnkelvoudigInformatieObject { Lock = "ANOTHER" }, uuid); return "unlocked"; });
-            Step("D4 unlock", () => { documents.UnlockAsync(new UnlockEnkelvoudigInformatieObject { Lock = lockKey }, uuid); return $"locked {documents.ReadAsync(uuid, null, null).Result.Locked}"; });
-            Step("D6 list by identificatie", () => { var page = documents.List(identificatie).Result; return $"count {page.Count}, titel \"{string.Join(", ", System.Linq.Enumerable.Select(page.Results, e => e.Titel))}\""; });
-            Step("D6 list by bronorganisatie, page 1", () => { var page = documents.List(null, "002220647").Result; return $"count {page.Count}, {page.Results.Count} on this page, next {page.Next ?? "-"}"; });
+                Step($"read versie {versie?.ToString() ?? "(current)"}", () => { var e = documents.ReadAsync(uuid, versie, null).Result; return $"versie {e.Versie}, {e.Bestandsomvang} bytes, registered {e.BeginRegistratie:O}, inhoud {e.Inhoud}"; });
+            Step("read versie 7", () => documents.ReadAsync(uuid, 7, null).Result);
+            Step("download versie 1", () => Content(documents.DownloadAsync(uuid, 1).Result));
+            Step("download current", () => Content(documents.DownloadAsync(uuid).Result));
+            Step($"download registratieOp {registratie1:O}", () => Content(documents.DownloadAsync(uuid, null, registratie1.ToString("O")).Result));
+            Step("unlock with another key", () => { documents.UnlockAsync(new UnlockEnkelvoudigInformatieObject { Lock = "ANOTHER" }, uuid); return "unlocked"; });
+            Step("unlock", () => { documents.UnlockAsync(new UnlockEnkelvoudigInformatieObject { Lock = lockKey }, uuid); return $"locked {documents.ReadAsync(uuid, null, null).Result.Locked}"; });
+            Step("list by identificatie", () => { var page = documents.List(identificatie).Result; return $"count {page.Count}, titel \"{string.Join(", ", System.Linq.Enumerable.Select(page.Results, e => e.Titel))}\""; });
+            Step("list by bronorganisatie, page 1", () => { var page = documents.List(null, "002220647").Result; return $"count {page.Count}, {page.Results.Count} on this page, next {page.Next ?? "-"}"; });
 
             var zaak = Service<IZaakService>().CreateAsync(new Zaak { Identificatie = "ZAAK-DOC-" + DateTime.Now.ToString("HHmmss"), Bronorganisatie = "002220647", Zaaktype = values["zaaktypenUrl"] + "/zaaktypen/c1000000-0000-4000-8000-000000000001", Startdatum = DateTime.Today }).Result;
             var links = Service<IObjectinformatieobjectService>();
             Uri document = new Uri($"{drcRoot}/enkelvoudiginformatieobjecten/{uuid}");
-            Step("D7 link to a besluit", () => links.CreateAsync(new ObjectInformatieObject { Object = new Uri(zaak.Url), Informatieobject = document, ObjectType = ObjectInformatieObjectObjectType.besluit }).Result);
-            Step($"D7 link to zaak {zaak.Identificatie}", () => links.CreateAsync(new ObjectInformatieObject { Object = new Uri(zaak.Url), Informatieobject = document, ObjectType = ObjectInformatieObjectObjectType.zaak }).Result.Object);
-            Step("D7 read link", () => { var l = links.ReadAsync(uuid).Result; return $"{l.ObjectType} {l.Object}"; });
-            Step("D7 list links", () => $"{links.ListAsync(null, document).Result.Count} link(s)");
+            Step("link to a besluit", () => links.CreateAsync(new ObjectInformatieObject { Object = new Uri(zaak.Url), Informatieobject = document, ObjectType = ObjectInformatieObjectObjectType.besluit }).Result);
+            Step($"link to zaak {zaak.Identificatie}", () => links.CreateAsync(new ObjectInformatieObject { Object = new Uri(zaak.Url), Informatieobject = document, ObjectType = ObjectInformatieObjectObjectType.zaak }).Result.Object);
+            Step("read link", () => { var l = links.ReadAsync(uuid).Result; return $"{l.ObjectType} {l.Object}"; });
+            Step("list links", () => $"{links.ListAsync(null, document).Result.Count} link(s)");
 
             foreach (string client in new[] { "zgw-all", "zgw-lezen" })
             {
                 var auth = Service<IDRCAuthorizationService>(client);
-                Step($"D8 read check ({client})", () => { auth.AuthorizeInformatieObjectReadAsync(uuid); return "allowed"; });
-                Step($"D8 update check ({client})", () => { auth.AuthorizeInformatieObjectUpdateAsync(uuid); return "allowed"; });
-                Step($"D8 link checks ({client})", () => { auth.AuthorizeObjectinformatieObjectCreateAsync(document); auth.AuthorizeObjectInformatieObjectListAsync(document); return "allowed"; });
+                Step($"read check ({client})", () => { auth.AuthorizeInformatieObjectReadAsync(uuid); return "allowed"; });
+                Step($"update check ({client})", () => { auth.AuthorizeInformatieObjectUpdateAsync(uuid); return "allowed"; });
+                Step($"link checks ({client})", () => { auth.AuthorizeObjectinformatieObjectCreateAsync(document); auth.AuthorizeObjectInformatieObjectListAsync(document); return "allowed"; });
             }
             return 0;
         }

@@ -68,7 +68,7 @@ INSERT OR IGNORE INTO GLOBAL_VAR (SESSION_VARIABLE, SESSION_VALUE) VALUES
   ('SERVER_USEVERSIONMANAGEMENT', '1'),
   ('SERVER_DATABASEFILESTORAGEENABLED', '0'),
   ('SERVER_SIGNINGSERVICEENABLED', '0');
--- For the sub-resources (Z6, Z10): a zaak of case type 1 related to two decision items (besluiten), and a
+-- For the sub-resources: a zaak of case type 1 related to two decision items (besluiten), and a
 -- document with one blob in the exclusive document root book, to be linked to a zaak.
 INSERT OR IGNORE INTO ITEM (ITEM_KEY, ITEM_TYPE, PARENT_KEY, FIELDS, MEMO) VALUES
   ('A0000000-0000-4000-8000-000000000041', 'CONTAINER', NULL, '{"TEXT1": "Besluiten"}', NULL),
