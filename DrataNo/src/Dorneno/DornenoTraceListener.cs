@@ -141,30 +141,30 @@ namespace Dorneno
 
                 m_sLastMessage = message;
 
-				string time = System.DateTime.Now.ToString("yyyyMMddHHmmss") + "\t" + category + "\t";
+				string columns = System.DateTime.Now.ToString("yyyyMMddHHmmss") + "\t" + category + "\t";
 
-                sw.Write(time);
+                sw.Write(columns);
                 if (WriteConsoleOut == true)
                 {
-                    Console.Write(time);
+                    Console.Write(columns);
                 }
 
                 try
                 {
                     // Any missing method or declaring type falls back to empty tab columns below,
                     // so the line keeps its column layout.
-                    time = m_StackFrame.GetMethod().DeclaringType.Namespace + "." + m_StackFrame.GetMethod().DeclaringType.Name + "."
+                    columns = m_StackFrame.GetMethod().DeclaringType.Namespace + "." + m_StackFrame.GetMethod().DeclaringType.Name + "."
                         + m_StackFrame.GetMethod().Name + "\t\t";
                 }
                 catch
                 {
-                    time = "\t\t\t";
+                    columns = "\t\t\t";
                 }
 
-                sw.Write(time);
+                sw.Write(columns);
                 if (WriteConsoleOut == true)
                 {
-                    Console.Write(time);
+                    Console.Write(columns);
                 }
 
                 // Clearing the frame here lets the next outer Write capture a fresh caller.

@@ -296,7 +296,7 @@ namespace DrataNo
 			try
 			{
 				AppSettingsReader asr = new AppSettingsReader(wcs.Filename);
-				sReturn = asr.GetValue(wcs.ValueName+DEFAULT_DISABLED) as string;
+				sReturn = asr.GetValue(wcs.ValueName+DEFAULT_DISABLED);
 
 			}
 			catch (Exception ex)
@@ -417,12 +417,12 @@ namespace DrataNo
 		/// </summary>
 		private void WriteIniValue(InifileSettings ifs, string value)
 		{
-			string _fn = ifs.Filename;
+			string sFilename = ifs.Filename;
 			try
 			{
-				if (!File.Exists(_fn))
+				if (!File.Exists(sFilename))
 				{
-					File.CreateText(_fn).Close();
+					File.CreateText(sFilename).Close();
 				}
 			}
 			catch{}
@@ -572,7 +572,7 @@ namespace DrataNo
 			{
 				RegistrySettings registrySettings;
 				InifileSettings inifileSettings;
-				WebConfigSettings wcsLogging;
+				WebConfigSettings wcsProfiling;
 				switch (m_sProfilingSettingsLocation.ToLower())
 				{
 					case "registry":
@@ -584,8 +584,8 @@ namespace DrataNo
 						inifileSettings = (InifileSettings)ProfilingSettings;
 						return inifileSettings.Filename;
 					case "webconfig":
-						wcsLogging = (WebConfigSettings)ProfilingSettings;
-						return wcsLogging.Filename;
+						wcsProfiling = (WebConfigSettings)ProfilingSettings;
+						return wcsProfiling.Filename;
 					default:
 						return string.Empty;
 				}
@@ -618,7 +618,7 @@ namespace DrataNo
 
 			RegistrySettings registrySettings;
 			InifileSettings inifileSettings;
-			WebConfigSettings wcsLogging;
+			WebConfigSettings webConfigSettings;
 			NoLocation_Settings noLocation;
 			switch (sLogType)
 			{
@@ -695,14 +695,14 @@ namespace DrataNo
 					break;
 				case "webconfig":
 					if (!bUseProfiling)
-						wcsLogging = (WebConfigSettings)this.LogfileSettings;
+						webConfigSettings = (WebConfigSettings)this.LogfileSettings;
 					else
-						wcsLogging = (WebConfigSettings)this.ProfilingSettings;
+						webConfigSettings = (WebConfigSettings)this.ProfilingSettings;
 					bReturn = false;
-					switch (wcsLogging.Type.ToLower())
+					switch (webConfigSettings.Type.ToLower())
 					{
 						case "string":
-							if (!string.IsNullOrEmpty(GetWebConfigSetting(wcsLogging.ValueName, wcsLogging.Filename)))
+							if (!string.IsNullOrEmpty(GetWebConfigSetting(webConfigSettings.ValueName, webConfigSettings.Filename)))
 								bReturn = true;
 							if (bUseProfiling)
 								this.ProfilingPathReadonly = !bReturn;
@@ -714,7 +714,7 @@ namespace DrataNo
 								this.LogFilePathReadonly = true;
 							else
 								this.ProfilingPathReadonly = true;
-							bReturn = (GetWebConfigSetting(wcsLogging.ValueName, wcsLogging.Filename).ToLower()=="true");
+							bReturn = (GetWebConfigSetting(webConfigSettings.ValueName, webConfigSettings.Filename).ToLower()=="true");
 							break;
 					}
 					break;
@@ -752,7 +752,7 @@ namespace DrataNo
 			try 
 			{
 				AppSettingsReader asr = new AppSettingsReader(sFilename);
-				return asr.GetValue(sValueName) as string;
+				return asr.GetValue(sValueName);
 			}
 			catch (Exception ex)
 			{
@@ -772,21 +772,21 @@ namespace DrataNo
 		/// </summary>
 		private string ReadIniFile(InifileSettings inifileSettings)
 		{
-			string _fn = inifileSettings.Filename;
-			string _str = string.Empty;
+			string sFilename = inifileSettings.Filename;
+			string sReturn = string.Empty;
 			try
 			{
-				if (File.Exists(_fn))
+				if (File.Exists(sFilename))
 				{
-					IniFile ini = new IniFile(_fn, inifileSettings.Section);
-					_str = ini.IniReadValue(inifileSettings.Value);
+					IniFile ini = new IniFile(sFilename, inifileSettings.Section);
+					sReturn = ini.IniReadValue(inifileSettings.Value);
 				}
 			}
 			catch(Exception ex)
 			{
 				Trace.Write(ex);
 			}
-			return _str;
+			return sReturn;
 		}
 
 		/// <summary>
@@ -806,7 +806,7 @@ namespace DrataNo
 			this.DoNotUpdateReadOnlyStatus = false;
 			RegistrySettings registrySettings;
 			InifileSettings inifileSettings;
-			WebConfigSettings wcsLogging;
+			WebConfigSettings webConfigSettings;
 			switch (sLogType)
 			{
 				case "registry":
@@ -868,8 +868,8 @@ namespace DrataNo
 				case "webconfig":
 					if (bUseProfiling)
 					{
-						wcsLogging = (WebConfigSettings)this.ProfilingSettings;
-						if (string.Compare(wcsLogging.Type, "bool", true)==0)
+						webConfigSettings = (WebConfigSettings)this.ProfilingSettings;
+						if (string.Compare(webConfigSettings.Type, "bool", true)==0)
 						{
 							this.ProfilingPathReadonly = true;
 						}
@@ -880,8 +880,8 @@ namespace DrataNo
 					}
 					else
 					{
-						wcsLogging = (WebConfigSettings)this.LogfileSettings;
-						if (string.Compare(wcsLogging.Type, "bool", true)==0)
+						webConfigSettings = (WebConfigSettings)this.LogfileSettings;
+						if (string.Compare(webConfigSettings.Type, "bool", true)==0)
 						{
 							this.LogFilePathReadonly = true;
 						}
@@ -890,7 +890,7 @@ namespace DrataNo
 							this.LogFilePathReadonly = !value;
 						}
 					}
-					ToggleAppSettingsValue(wcsLogging, value, bUseProfiling);
+					ToggleAppSettingsValue(webConfigSettings, value, bUseProfiling);
 					break;
 				// With no settings location, only the logfile flag is touched, even on the
 				// profiling path.
@@ -935,7 +935,7 @@ namespace DrataNo
 					case "string":
 						if (bValue)
 						{
-							string sPathFromDisableString = asr.GetValue(wcs.ValueName+DEFAULT_DISABLED) as string;
+							string sPathFromDisableString = asr.GetValue(wcs.ValueName+DEFAULT_DISABLED);
 							if (!string.IsNullOrEmpty(sPathFromDisableString))
 							{
 								asr.SetValue(wcs.ValueName, sPathFromDisableString);
@@ -958,7 +958,7 @@ namespace DrataNo
 						{
 							// The current path is saved even when it is empty, and the live entry
 							// is removed.
-							string sPath = asr.GetValue(wcs.ValueName) as string;
+							string sPath = asr.GetValue(wcs.ValueName);
 							asr.SetValue(wcs.ValueName+DEFAULT_DISABLED, sPath);
 							asr.removeElement(wcs.ValueName);
 						}
@@ -976,13 +976,13 @@ namespace DrataNo
 		/// </summary>
 		private void ToggleIniValue(InifileSettings ifs, bool value, bool bCheckProfiling)
 		{
-			string _fn = ifs.Filename;
+			string sFilename = ifs.Filename;
 			try
 			{
-				if (!File.Exists(_fn))
+				if (!File.Exists(sFilename))
 				{
 					
-					File.CreateText(_fn).Close();
+					File.CreateText(sFilename).Close();
 				}
 				IniFile ini = new IniFile(ifs.Filename, ifs.Section);
 				if (ifs.Type.ToLower()=="string")
@@ -990,10 +990,10 @@ namespace DrataNo
 					if (value)
 					{
 						// Enable is requested
-						string _tmp = ini.IniReadValue(ifs.Value+DEFAULT_DISABLED);
-						if (!string.IsNullOrEmpty(_tmp))
+						string sPathFromDisableString = ini.IniReadValue(ifs.Value+DEFAULT_DISABLED);
+						if (!string.IsNullOrEmpty(sPathFromDisableString))
 						{
-							ini.IniWriteValue(ifs.Value, _tmp);	
+							ini.IniWriteValue(ifs.Value, sPathFromDisableString);	
 							ini.IniWriteValue(ifs.Value+DEFAULT_DISABLED, string.Empty);
 						}
 						else
@@ -1012,16 +1012,16 @@ namespace DrataNo
 					else
 					{
 						// disable
-						string _tmp1 = ini.IniReadValue(ifs.Value);
-						ini.IniWriteValue(ifs.Value+DEFAULT_DISABLED, _tmp1);
+						string sPathFromIni = ini.IniReadValue(ifs.Value);
+						ini.IniWriteValue(ifs.Value+DEFAULT_DISABLED, sPathFromIni);
 						ini.IniWriteValue(ifs.Value, string.Empty);
 					}
 				}
 				else if (ifs.Type.ToLower()=="bool")
 				{
-					string _str = ini.IniReadValue(ifs.Value);
-					string _strNew = this.ToggleStringBool(_str);
-					ini.IniWriteValue(ifs.Value, _strNew);
+					string sBool = ini.IniReadValue(ifs.Value);
+					string sToggledBool = this.ToggleStringBool(sBool);
+					ini.IniWriteValue(ifs.Value, sToggledBool);
 				}
 
 			}
@@ -1077,7 +1077,7 @@ namespace DrataNo
 						// Registry.GetValue returns null when the key itself is missing, so null
 						// is treated the same as the missing-value default of 0. With 0 stored the
 						// result is 1, and with 1 stored the result is 0.
-						object tempValue = Registry.GetValue(registrySettings.Key, registrySettings.Value, (int)0);
+						object tempValue = Registry.GetValue(registrySettings.Key, registrySettings.Value, 0);
 						if (tempValue==null) tempValue = 0;
 						int iValue = ((int)tempValue==0?1:0);
 						Registry.SetValue(registrySettings.Key, registrySettings.Value, iValue, RegistryValueKind.DWord);
@@ -1106,7 +1106,7 @@ namespace DrataNo
 					{
 						// Same as above with a default of 1, so a missing value is written as 0
 						// when disabling.
-						object tempValue = Registry.GetValue(registrySettings.Key, registrySettings.Value, (int)1);
+						object tempValue = Registry.GetValue(registrySettings.Key, registrySettings.Value, 1);
 						if (tempValue==null) tempValue = 1;
 						int iValue = ((int)tempValue==1?0:1);
 						Registry.SetValue(registrySettings.Key, registrySettings.Value, iValue, RegistryValueKind.DWord);

@@ -365,10 +365,10 @@ namespace DrataNo
 
             try
             {
-                bool bIsWebConfigRemote = Dorneno.DornenoApp.ConfigDornenoOnline.IsDornenoOnlineServer;
+                bool bIsOnlineServer = Dorneno.DornenoApp.ConfigDornenoOnline.IsDornenoOnlineServer;
                 string[] arrCustomers = null;
 
-                if (bIsWebConfigRemote)
+                if (bIsOnlineServer)
                 {
                     arrCustomers = Dorneno.DornenoApp.ConfigDornenoOnline.ListCustomers(Dorneno.DornenoApp.ConfigDornenoOnline.CustomerAppType.JOIN);
                     alConfigs.AddRange(arrCustomers);
@@ -377,7 +377,7 @@ namespace DrataNo
                 IniFile ini = new IniFile(Dorneno.DornenoApp.App.GetDornenoAdminIniPath());
                 if (ini != null)
                 {
-                    if (!bIsWebConfigRemote)
+                    if (!bIsOnlineServer)
                     {
                         string sActiveConfig = ini.IniReadValue("DornenoAdmin", "ACTIVECONFIG", "DornenoAdmin");
                         alConfigs.Add("Active configuration (" + sActiveConfig + ")");
@@ -395,7 +395,7 @@ namespace DrataNo
                                 string sDescription = ini.IniReadValue(sConfig, "DESCRIPTION", string.Empty);
                                 if (sDescription.Length > 0)
                                 {
-                                    if (bIsWebConfigRemote)
+                                    if (bIsOnlineServer)
                                     {
                                         string[] connects = ini.IniReadValue(sConfig, "CONNECT", string.Empty).Split(new char[] { ';' });
                                         foreach (string connect in connects)
@@ -437,7 +437,7 @@ namespace DrataNo
                     // Online entries mix customer names with described entries, so they are
                     // sorted. Local entries keep ini order so that "Active configuration" stays
                     // first at index 0.
-                    if (bIsWebConfigRemote)
+                    if (bIsOnlineServer)
                         alConfigs.Sort();
                 }
             }

@@ -804,8 +804,7 @@ namespace DrataNo
     {
       try
       {
-        string loc = sSettingsLocation.ToLower();
-        switch (loc)
+        switch (sSettingsLocation.ToLower())
         {
           case "registry":
           case "reg":
@@ -863,13 +862,13 @@ namespace DrataNo
       }
       else if (xnLogfile["KEY"] != null)
       {
-        object v = Microsoft.Win32.Registry.GetValue(xnLogfile["KEY"].InnerText, xnLogfile["REGVALUE"].InnerText, null);
-        if (v != null)
+        object oRegValue = Microsoft.Win32.Registry.GetValue(xnLogfile["KEY"].InnerText, xnLogfile["REGVALUE"].InnerText, null);
+        if (oRegValue != null)
         {
-          string s = (string)v;
-          if (Directory.Exists(s))
+          string sFolder = (string)oRegValue;
+          if (Directory.Exists(sFolder))
           {
-            return Path.Combine(s, "web.config");
+            return Path.Combine(sFolder, "web.config");
           }
         }
       }
@@ -1167,19 +1166,19 @@ namespace DrataNo
     {
       try
       {
-        string sScheme = string.Empty;
+        string sApplicationName = string.Empty;
 
-        // Only string values are used; any other SelectedValue leaves sScheme empty, which matches
+        // Only string values are used; any other SelectedValue leaves sApplicationName empty, which matches
         // no entry.
         if (lstApplications.SelectedValue.GetType() == typeof(string))
         {
-          sScheme = (string)lstApplications.SelectedValue;
+          sApplicationName = (string)lstApplications.SelectedValue;
         }
 
         // We would use pgViewer.SelectedObject = lstApplications.SelectedValue but since we're using a ListBox with selectedValueChanged only a "string" will be returned
-        if (m_alLogObjects.ContainsKey(sScheme))
+        if (m_alLogObjects.ContainsKey(sApplicationName))
         {
-          this.m_dloSelected = (DornenoLogObject)m_alLogObjects[sScheme];
+          this.m_dloSelected = (DornenoLogObject)m_alLogObjects[sApplicationName];
 
           this.pgViewer.SelectedObject = this.m_dloSelected;
 
@@ -1574,23 +1573,23 @@ namespace DrataNo
     /// </summary>
     private void ProcessIndexScripts(string sVerifyIndexScript, out string sFailedIndexScript)
     {
-      int i = 0;
+      int iSqlExceptionsBefore = 0;
 
       sFailedIndexScript = string.Empty;
       bool bOldParameterMode = m_da.Config.DisableSqlParameterParsing;
       m_da.Config.DisableSqlParameterParsing = true;
 
-      foreach (string s in sVerifyIndexScript.Split("\n".ToCharArray()))
+      foreach (string sLine in sVerifyIndexScript.Split("\n".ToCharArray()))
       {
-        i = m_da.DataConn.SqlExceptions;
+        iSqlExceptionsBefore = m_da.DataConn.SqlExceptions;
 
-        string sScript = s.TrimEnd(";\r".ToCharArray());
+        string sScript = sLine.TrimEnd(";\r".ToCharArray());
         if (!string.IsNullOrEmpty(sScript))
         {
           m_da.DataConn.SqlExec(sScript);
         }
 
-        if (m_da.DataConn.SqlExceptions > i)
+        if (m_da.DataConn.SqlExceptions > iSqlExceptionsBefore)
         {
           sFailedIndexScript += sScript + ";" + Environment.NewLine;
         }
