@@ -26,8 +26,7 @@ namespace Dorneno.Zgw.Drc.Services
         /// throwing.
         /// </summary>
         public async Task AuthorizeInformatieObjectCreateAsync(string informatieobjecttypeUrl) {
-            Uri infoObjTypeURI = new Uri(informatieobjecttypeUrl);
-            InformatieObjectType informatieObjectType = await _zgwItemSvc.GetInformatieObjectType(infoObjTypeURI);
+            InformatieObjectType informatieObjectType = await _zgwItemSvc.GetInformatieObjectType(new Uri(informatieobjecttypeUrl));
             if (informatieObjectType != null) {
                 ClaimsAuthorizationModel requirements = new ClaimsAuthorizationModel(informatieObjectType.Vertrouwelijkheidaanduiding.ToString(), informatieobjecttypeUrl);
                 Authorize(requirements, "Documentregistratiecomponent", new string[] { "documenten.aanmaken" });

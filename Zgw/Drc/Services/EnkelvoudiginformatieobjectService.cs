@@ -168,8 +168,7 @@ namespace Dorneno.Zgw.Drc.Services {
         private void CreateTempFile(string tempPath, string content)
         {
             // Invalid base64 throws a FormatException here, before any item has been created.
-            var dataArray = Convert.FromBase64String(content);
-            DornenoGlobal.FileSystem.File.WriteAllBytes(tempPath, dataArray);
+            DornenoGlobal.FileSystem.File.WriteAllBytes(tempPath, Convert.FromBase64String(content));
             if (!DornenoGlobal.FileSystem.File.Exists(tempPath))
             {
                 throw new Exception("Failed to create a file with content.");
@@ -469,8 +468,7 @@ namespace Dorneno.Zgw.Drc.Services {
                 enkelvoudigInformatieObject.Taal = MappersCommon.GetValueToBeUpdatedAsPerUpdateType(requestBody.Taal, enkelvoudigInformatieObject.Taal, isPartialUpdate);
                 enkelvoudigInformatieObject.Verzenddatum = (requestBody.Verzenddatum != null) ? requestBody.Verzenddatum?.DateTime : (isPartialUpdate ? enkelvoudigInformatieObject.Verzenddatum : null);
                 
-                string updatedJsonString = Newtonsoft.Json.JsonConvert.SerializeObject(enkelvoudigInformatieObject);
-                dornenoItemDocument.Memo = updatedJsonString;
+                dornenoItemDocument.Memo = Newtonsoft.Json.JsonConvert.SerializeObject(enkelvoudigInformatieObject);
             }
 
         }
@@ -497,15 +495,15 @@ namespace Dorneno.Zgw.Drc.Services {
         /// </summary>
         private void ValidateInformatieobjecttype( IDornenoItemDocument dornenoItemDocument, EnkelvoudigInformatieObjectWithLockData body, App app)
         {
-            var zaaktypeUUid = Utility.GetUuidFromUrl(this.zgwUriDict["zaaktypenUrl"], new Uri(body.Informatieobjecttype), "/informatieobjecttypen/");
+            var informatieobjecttypeUuid = Utility.GetUuidFromUrl(this.zgwUriDict["zaaktypenUrl"], new Uri(body.Informatieobjecttype), "/informatieobjecttypen/");
             IDornenoItemContainer parentBook = DornenoItem.DornenoItem.GetIDornenoItemFromExpiringCache(dornenoItemDocument.ParentItem, app, "CONTAINER") as IDornenoItemContainer;
 
             if (ServiceCommon.IsExclusiveDocumentRootBook(parentBook))
             {
                 if (string.Compare(dornenoItemDocument.Memo, string.Empty) != 0)
                 {
-                    var jsonMemo = DornenoGlobal.ConvertNullAndTrim(this.GetEnkelvoudigInformatieObjectFromMemo(dornenoItemDocument).Informatieobjecttype);
-                    if (string.Compare(jsonMemo, body.Informatieobjecttype, true) != 0)
+                    var memoInformatieobjecttype = DornenoGlobal.ConvertNullAndTrim(this.GetEnkelvoudigInformatieObjectFromMemo(dornenoItemDocument).Informatieobjecttype);
+                    if (string.Compare(memoInformatieobjecttype, body.Informatieobjecttype, true) != 0)
                     {
                         throw new BadRequestException("Informatieobjecttype can not be updated");
                     }
@@ -514,8 +512,8 @@ namespace Dorneno.Zgw.Drc.Services {
             else
             {
                 var dcoumentType = MappersCommon.GetStringDornenoFieldValueFromFieldMap(parentBook, "TEXT1", true);
-                var documentDescription = Dorneno.DornenoDoc.Ztc.ZtcCommon.GetZtcCaseTypeInfo(parentBook.ExclusiveParentFolderBook.MetaDataItem)?.CaseType?.CaseTypeDocuments?.CaseTypeDocument?.FirstOrDefault(cd => { return string.Compare(cd.CaseTypeDocumentData.Description, dcoumentType, true) == 0; });
-                if (documentDescription == null || string.Compare(documentDescription.CaseTypeDocumentData.DocumentId, DornenoGlobal.ConvertNullAndTrim(zaaktypeUUid), true) != 0)
+                var caseTypeDocument = Dorneno.DornenoDoc.Ztc.ZtcCommon.GetZtcCaseTypeInfo(parentBook.ExclusiveParentFolderBook.MetaDataItem)?.CaseType?.CaseTypeDocuments?.CaseTypeDocument?.FirstOrDefault(cd => { return string.Compare(cd.CaseTypeDocumentData.Description, dcoumentType, true) == 0; });
+                if (caseTypeDocument == null || string.Compare(caseTypeDocument.CaseTypeDocumentData.DocumentId, DornenoGlobal.ConvertNullAndTrim(informatieobjecttypeUuid), true) != 0)
                 {
                     throw new BadRequestException("Informatieobjecttype can not be updated");
                 }
@@ -563,8 +561,7 @@ namespace Dorneno.Zgw.Drc.Services {
             {
                 MissingMemberHandling = Newtonsoft.Json.MissingMemberHandling.Ignore
             };
-            var enkelvoudigInformatieObject = Newtonsoft.Json.JsonConvert.DeserializeObject<EnkelvoudigInformatieObject>(dornenoItemDocument.Memo, settings);
-            return enkelvoudigInformatieObject;
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<EnkelvoudigInformatieObject>(dornenoItemDocument.Memo, settings);
         }
     }
 }

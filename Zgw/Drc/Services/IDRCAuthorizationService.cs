@@ -17,7 +17,7 @@ namespace Dorneno.Zgw.Drc.Services
     Task AuthorizeInformatieObjectCreateAsync(string typeUrl);
     void AuthorizeInformatieObjectReadAsync(Guid uuid);
     void AuthorizeInformatieObjectUpdateAsync(Guid uuid);
-    void AuthorizeObjectinformatieObjectCreateAsync(Uri typeUrl);
-    void AuthorizeObjectInformatieObjectListAsync(Uri typeUrl);
+    void AuthorizeObjectinformatieObjectCreateAsync(Uri informatieobjectUri);
+    void AuthorizeObjectInformatieObjectListAsync(Uri informatieobjectUri);
   }
 }

@@ -76,7 +76,6 @@ namespace Dorneno.Zgw.Drc.Services
     public async Task<ICollection<ObjectInformatieObject>> ListAsync(Uri @object, Uri informatieobject)
     {
       List<ObjectInformatieObject> objectinformatieobjects = new List<ObjectInformatieObject>();
-      ObjectInformatieObject objectinformatieobjet = null;
       IDornenoItem objectItem = null;
       string relationType = string.Empty;
       string objectkey = string.Empty;
@@ -85,7 +84,7 @@ namespace Dorneno.Zgw.Drc.Services
       // informatieobject.
       if (@object != null)
       {
-        objectkey = Utility.ToItemKey(GetObjectKeyFromUrl(@object));
+        objectkey = Utility.ToItemKey(GetObjectUuidFromUrl(@object));
       }
 
       // With the object address alone, the links of that zaak are listed: the first blob of each
@@ -127,8 +126,7 @@ namespace Dorneno.Zgw.Drc.Services
 
           // The zaak flag comes from the related item's type; only FOLDER items count as a zaak.
           bool isZaak = string.Compare(objectItem.ItemType, "FOLDER") == 0;
-          objectinformatieobjet = ObjectinformatieobjectMapper.GetObjectinformatieobject(blobItem, relations[0], isZaak, App, zgwUriDict);
-          objectinformatieobjects.Add(objectinformatieobjet);
+          objectinformatieobjects.Add(ObjectinformatieobjectMapper.GetObjectinformatieobject(blobItem, relations[0], isZaak, App, zgwUriDict));
         }
       }
 
@@ -162,10 +160,9 @@ namespace Dorneno.Zgw.Drc.Services
     /// Takes the last path segment as a Guid. A trailing slash leaves an empty segment, and the
     /// Guid constructor then throws.
     /// </summary>
-    private static Guid GetObjectKeyFromUrl(Uri @object)
+    private static Guid GetObjectUuidFromUrl(Uri @object)
     {
-      var str = DornenoGlobal.ConvertNullAndTrim(@object);
-      return new System.Guid(str.Split('/').Last());
+      return new System.Guid(DornenoGlobal.ConvertNullAndTrim(@object).Split('/').Last());
     }
   }
 }

@@ -34,7 +34,7 @@ namespace Dorneno.Zgw.Zrc.Headers
                 IEnumerable<string> values;
                 string value = actionContext.Request.Headers.TryGetValues(m_HeaderName, out values) ? values.FirstOrDefault() : null;
                 Type type = Descriptor.ParameterType;
-                SetValue(actionContext, value == null || type == typeof(string) ? (object)value : Activator.CreateInstance(type, value));
+                SetValue(actionContext, value == null || type == typeof(string) ? value : Activator.CreateInstance(type, value));
                 return Task.FromResult(0);
             }
         }

@@ -14,7 +14,7 @@ namespace Dorneno.Zgw.Zrc.Services
         Task AuthorizeCaseCreateAsync(string typeUrl);
         void AuthorizeCaseReadAsync(Guid uuid);
         void AuthorizeCaseCustomPropertyReadAsync(Guid uuid);
-        void AuthorizeCaseCustomPropertyCreateAsync(Uri uuid);
+        void AuthorizeCaseCustomPropertyCreateAsync(Uri caseUri);
         void AuthorizeStatusReadAsync(Guid uuid);
         void AuthorizeResultReadAsync(Guid uuid);
         void AuthorizeCaseUpdateAsync(Guid uuid, bool checkCaseCreateClaim = false);

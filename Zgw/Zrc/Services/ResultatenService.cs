@@ -93,8 +93,7 @@ namespace Dorneno.Zgw.Zrc.Services
             {
                 resTypeId = DornenoGlobal.ConvertNullAndTrim(Utility.GetUuidFromUrl(zgwUriDict["zaaktypenUrl"], resultType, "/resultaattypen/"));
             }
-            var response = await Task.FromResult(ResultatenMapper.ToResultaatListAsyncResponse(di, resTypeId, zgwUriDict)).ConfigureAwait(true);
-            return response;
+            return await Task.FromResult(ResultatenMapper.ToResultaatListAsyncResponse(di, resTypeId, zgwUriDict)).ConfigureAwait(true);
         }
     }
 }

@@ -114,8 +114,7 @@ namespace Dorneno.Zgw.Zrc.Services
             {
                 statTypeId = DornenoGlobal.ConvertNullAndTrim(Utility.GetUuidFromUrl(zgwUriDict["zaaktypenUrl"], statustype, "/statustypen/"));
             }
-            var response = await Task.FromResult(StatusMapper.ToStatusListAsyncResponse(di, statTypeId, App, zgwUriDict)).ConfigureAwait(true);
-            return response;
+            return await Task.FromResult(StatusMapper.ToStatusListAsyncResponse(di, statTypeId, App, zgwUriDict)).ConfigureAwait(true);
         }
     }
 }

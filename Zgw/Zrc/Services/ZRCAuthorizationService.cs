@@ -38,8 +38,8 @@ namespace Dorneno.Zgw.Zrc.Services
         {
             // Throws UriFormatException for a null or malformed type URL before any lookup is
             // made.
-            Uri zrcTypeUri = new Uri(zaakTypeUrl);
-            var zaakType = await _zgwItemSvc.GetCaseType(zrcTypeUri);
+            Uri caseTypeUri = new Uri(zaakTypeUrl);
+            var zaakType = await _zgwItemSvc.GetCaseType(caseTypeUri);
 
             // When the case type is not found, no Authorize call is made and the method returns
             // normally.
@@ -92,8 +92,7 @@ namespace Dorneno.Zgw.Zrc.Services
         private ClaimsAuthorizationModel GetClaimsAuthorizationModelForReadAsync(Guid uuid)
         {
             IDornenoItemFolder zaakEntity = this._zgwItemSvc.GetCase(uuid);
-            var authModel = GetAuthorizationModel(zaakEntity, uuid);
-            return authModel;
+            return GetAuthorizationModel(zaakEntity, uuid);
         }
 
         public void AuthorizeCaseReadAsync(Uri caseUrl)
@@ -217,16 +216,16 @@ namespace Dorneno.Zgw.Zrc.Services
 
         private ClaimsAuthorizationModel GetAuthorizationModel(IDornenoItemFolder itemFolder, Guid uuid)
         {
-            var zaakType = ZaakMapper.GetZaakTypeUrl(itemFolder, App, zgwUriDict);
+            var zaakTypeUrl = ZaakMapper.GetZaakTypeUrl(itemFolder, App, zgwUriDict);
 
             // A case without a case type cannot be judged for confidentiality, so it is reported
             // as not found instead of being let through.
-            if (string.IsNullOrEmpty(zaakType))
+            if (string.IsNullOrEmpty(zaakTypeUrl))
             {
                 throw new NotFoundException($"ZaakType information not found for Uuid:'{uuid}'");
             }
 
-            return GetAuthorizationModel(itemFolder, zaakType);
+            return GetAuthorizationModel(itemFolder, zaakTypeUrl);
         }
 
         /// <summary>

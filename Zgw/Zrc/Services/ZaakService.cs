@@ -64,7 +64,7 @@ namespace Dorneno.Zgw.Zrc.Services
         public async Task<ZaakListAsyncResponse> ReadListAsync(ZaakZoek zaakZoek, int? page, IList<System.Uri> authorisedCaseTypes = null)
         {
             string dornenoRootKey;
-            IDornenoItemContainer selectedHierarchicalSubBookKeys = null;
+            IDornenoItemContainer caseTypeContainer = null;
             string containerKeys = string.Empty;
             // Without a Zaaktype the search starts from the global root case-type container and is
             // narrowed to the authorised case types; with one, the single matching container is
@@ -93,30 +93,30 @@ namespace Dorneno.Zgw.Zrc.Services
 
             //To get the Zaken items corresponding to a particular zaaktype, we pass CaseType key in getItem, this needs to be done as Base class is just container and to filter we pass ZaaktypeUrl query param
             //which need to map to Folder corresponding to the Zaaktype. 
-            selectedHierarchicalSubBookKeys = DornenoItem.DornenoItem.GetIDornenoItemFromKey(dornenoRootKey, App, "CONTAINER") as IDornenoItemContainer;
+            caseTypeContainer = DornenoItem.DornenoItem.GetIDornenoItemFromKey(dornenoRootKey, App, "CONTAINER") as IDornenoItemContainer;
 
-            if (selectedHierarchicalSubBookKeys == null || (selectedHierarchicalSubBookKeys.Exists == false))
+            if (caseTypeContainer == null || (caseTypeContainer.Exists == false))
             {
                 throw new Exception("Failed to create the Folder Container object");
             }
 
             // A container the caller may not view yields an empty list rather than an error, so
             // unauthorised and empty results look the same to the client.
-            if (selectedHierarchicalSubBookKeys.Rights.MayView == false)
+            if (caseTypeContainer.Rights.MayView == false)
             {
                 return new ZaakListAsyncResponse();
             }
 
-            ((System.Collections.IDictionary)(selectedHierarchicalSubBookKeys.DisplayContext))["SelectedHierarchicalSubBookKeys"] = containerKeys;
+            caseTypeContainer.DisplayContext["SelectedHierarchicalSubBookKeys"] = containerKeys;
             // Sorting order based on Ordering paramaeter passed in the GET request eg: sortOrder --> creatiedatum has mapping to keys in Dorneno table
             if (!string.IsNullOrEmpty(zaakZoek.Ordering))
             {
                 // An Ordering value with no entry in the field map is ignored and the back end's
                 // default order applies.
-                string sortingKeys = MappersCommon.GetDornenoFieldFromFieldMap(selectedHierarchicalSubBookKeys, zaakZoek.Ordering);
+                string sortingKeys = MappersCommon.GetDornenoFieldFromFieldMap(caseTypeContainer, zaakZoek.Ordering);
                 if (!string.IsNullOrEmpty(sortingKeys))
                 {
-                    selectedHierarchicalSubBookKeys.OrderBy = sortingKeys;
+                    caseTypeContainer.OrderBy = sortingKeys;
                 }
             }
 
@@ -124,10 +124,10 @@ namespace Dorneno.Zgw.Zrc.Services
             {
                 // If identificatie has no field mapping the filter is skipped silently, so the
                 // result is not narrowed at all.
-                string identificatieKey = MappersCommon.GetDornenoFieldFromFieldMap(selectedHierarchicalSubBookKeys, "identificatie");
+                string identificatieKey = MappersCommon.GetDornenoFieldFromFieldMap(caseTypeContainer, "identificatie");
                 if (!string.IsNullOrEmpty(identificatieKey))
                 {
-                    selectedHierarchicalSubBookKeys.AddFilterFieldAndValue(App, ZrcFilterExtension.BinaryOperator.AND, "=", identificatieKey, zaakZoek.Identificatie);
+                    caseTypeContainer.AddFilterFieldAndValue(App, ZrcFilterExtension.BinaryOperator.AND, "=", identificatieKey, zaakZoek.Identificatie);
                 }
             }
 
@@ -142,31 +142,31 @@ namespace Dorneno.Zgw.Zrc.Services
                     throw new BadRequestException("Bronorganisatie passed is not a valid value");
                 }
 
-                selectedHierarchicalSubBookKeys.AddFilterFieldAndValue(App, ZrcFilterExtension.BinaryOperator.AND, "=", "SALUTATION", orgId);
+                caseTypeContainer.AddFilterFieldAndValue(App, ZrcFilterExtension.BinaryOperator.AND, "=", "SALUTATION", orgId);
             }
 
             // These helpers add to the same filter set as the identificatie and organisation
             // filters above, so all must run before the items are loaded below.
-            SetArchiefnominatieFilterToItem(App, selectedHierarchicalSubBookKeys, zaakZoek);
-            SetArchiefactiedatumFilterToItem(App, selectedHierarchicalSubBookKeys, zaakZoek);
-            SetStartdatumFilterToItem(App, selectedHierarchicalSubBookKeys, zaakZoek);
+            SetArchiefnominatieFilterToItem(App, caseTypeContainer, zaakZoek);
+            SetArchiefactiedatumFilterToItem(App, caseTypeContainer, zaakZoek);
+            SetStartdatumFilterToItem(App, caseTypeContainer, zaakZoek);
 
             // The full count is needed so the paginated response and the empty-page check below
             // can see the total beyond the current page.
-            selectedHierarchicalSubBookKeys.CountFullDataSetCount = true;
+            caseTypeContainer.CountFullDataSetCount = true;
             // Record index is derived from the page number and the configured default page size,
             // which is also passed as the fetch size.
             int recordIndex = Utility.GetStartRecordNumber(page, App.Config.ZgwDefaultPageSize);
-            selectedHierarchicalSubBookKeys.SetItemFromParent("FOLDER", recordIndex, App.Config.ZgwDefaultPageSize);
+            caseTypeContainer.SetItemFromParent("FOLDER", recordIndex, App.Config.ZgwDefaultPageSize);
 
             // Only pages after the first are rejected when nothing matches; page 1 or no page
             // returns an empty list instead.
-            if (page.HasValue && page > 1 && selectedHierarchicalSubBookKeys.FullDataSetCount == 0)
+            if (page.HasValue && page > 1 && caseTypeContainer.FullDataSetCount == 0)
             {
                 throw new BadRequestException($"Invalid request as there are no records for Page Number = {page}");
             }
 
-            ZaakListAsyncResponse response = ZaakMapper.CreatePaginatedResponse(App, page, selectedHierarchicalSubBookKeys, zgwUriDict, zaakZoek, App.Config.ZgwDefaultPageSize);
+            ZaakListAsyncResponse response = ZaakMapper.CreatePaginatedResponse(App, page, caseTypeContainer, zgwUriDict, zaakZoek, App.Config.ZgwDefaultPageSize);
             return await Task.FromResult(response);
         }
 
@@ -182,9 +182,9 @@ namespace Dorneno.Zgw.Zrc.Services
                 return containerKeys;
             }
 
-            foreach (var caseTypes in authorisedCaseTypes)
+            foreach (var caseTypeUri in authorisedCaseTypes)
             {
-                var containerItemKey = _zgwItemSvc.GetCaseTypeContainerKey(caseTypes);
+                var containerItemKey = _zgwItemSvc.GetCaseTypeContainerKey(caseTypeUri);
                 if (!string.IsNullOrEmpty(containerItemKey))
                 {
                     containerKeys = containerKeys + containerItemKey + "|";
@@ -275,10 +275,10 @@ namespace Dorneno.Zgw.Zrc.Services
                         //As part of url encoding, the valid url needs to look like 
                         //https://<HOSTNAME>/CMIS/bpm/api/v2/zaakobjecten?owner=p1&page=1&archiefnominatie__in=Zaakvernietigen,ZaakOverbrengen&___zaaktypen=<CASETYPEUUID>
                         //so the space in queryparam will be encoded as '_' while request is generated by external user.By removing the '_' we will be able to match exact decoded value
-                        var zaakZoekSpaceRemoved = archiefnominatieValue.Replace("_", string.Empty);
+                        var archiefnominatieValueSpaceRemoved = archiefnominatieValue.Replace("_", string.Empty);
                         // Each accepted value is OR-ed, so the list matches any of its members; an
                         // empty or wholly invalid list adds no filter.
-                        dornenoFolderContainer.AddFilterFieldAndValue(app, ZrcFilterExtension.BinaryOperator.OR, "=", archiefnominatieDornenoField, zaakZoekSpaceRemoved);
+                        dornenoFolderContainer.AddFilterFieldAndValue(app, ZrcFilterExtension.BinaryOperator.OR, "=", archiefnominatieDornenoField, archiefnominatieValueSpaceRemoved);
                     }
                 }
             }
@@ -327,9 +327,9 @@ namespace Dorneno.Zgw.Zrc.Services
             // The new case is created under the container of the requested Zaaktype; the key is
             // passed to NewItem as its parent.
             string zaaktypeKey = _zgwItemSvc.GetCaseTypeContainerKey(new Uri(body.Zaaktype));
-            DornenoItem.DornenoItem itemExecution = DornenoItem.DornenoItem.GetItemFromType("FOLDER") as DornenoItem.DornenoItem;
-            itemExecution.Application = App;
-            if (!itemExecution.NewItem(zaaktypeKey, "FOLDER"))
+            DornenoItem.DornenoItem newCaseItem = DornenoItem.DornenoItem.GetItemFromType("FOLDER");
+            newCaseItem.Application = App;
+            if (!newCaseItem.NewItem(zaaktypeKey, "FOLDER"))
             {
                 throw new Exception("Failed to create case.");
             }
@@ -338,17 +338,17 @@ namespace Dorneno.Zgw.Zrc.Services
             // rethrowing so no partial case remains.
             try
             {
-                ZaakMapper.ToDornenoItem(body, itemExecution, false);
-                itemExecution.Commit();
+                ZaakMapper.ToDornenoItem(body, newCaseItem, false);
+                newCaseItem.Commit();
                 // The case is read back after commit so the response reflects the stored values
                 // rather than the request body.
-                IDornenoItemFolder zaakItem = DornenoItem.DornenoItem.GetIDornenoItemFromExpiringCache(itemExecution.ItemKey, App, "FOLDER") as IDornenoItemFolder;
+                IDornenoItemFolder zaakItem = DornenoItem.DornenoItem.GetIDornenoItemFromExpiringCache(newCaseItem.ItemKey, App, "FOLDER") as IDornenoItemFolder;
 
                 return await Task.FromResult(ZaakMapper.ToZaak(zaakItem, App, zgwUriDict)).ConfigureAwait(true);
             }
             catch (Exception)
             {
-                itemExecution.DeleteItem();
+                newCaseItem.DeleteItem();
                 throw;
             }
         }
@@ -446,11 +446,11 @@ namespace Dorneno.Zgw.Zrc.Services
             {
                 throw new BadRequestException($"Eigenschap Url passed in body is not a valid URL '{body.Eigenschap}'");
             }
-            var caseType = caseTypePropertyUuid.ConvertNullAndTrim();
-            var caseTypeProperty = itemFolder.CaseType?.CaseTypeProperties?.Properties?.FirstOrDefault(prop => String.IsNullOrEmpty(prop.DeletedOn) && (String.Compare(prop.PropertyId, caseType.ConvertNullAndTrim()) == 0));
+            var caseTypePropertyId = caseTypePropertyUuid.ConvertNullAndTrim();
+            var caseTypeProperty = itemFolder.CaseType?.CaseTypeProperties?.Properties?.FirstOrDefault(prop => String.IsNullOrEmpty(prop.DeletedOn) && (String.Compare(prop.PropertyId, caseTypePropertyId.ConvertNullAndTrim()) == 0));
             if (caseTypeProperty == null)
             {
-                throw new Dorneno.Zgw.Exceptions.NotFoundException($"Eigenschap not found with provided Id '{caseType}'");
+                throw new Dorneno.Zgw.Exceptions.NotFoundException($"Eigenschap not found with provided Id '{caseTypePropertyId}'");
             }
             // The value is stored in the field mapped to the property's VersionId, the same key
             // ToZaakEigenschap reads back for the response.

@@ -35,8 +35,8 @@ namespace Dorneno.Zgw.Zrc.Services
         {
             // The uuid names the blob; its parent item is the document that carries the relation
             // to the case.
-            IDornenoItemBlob iDornenoItemFromExpiringCache = _zgwItemSvc.GetItem(uuid, "BLOB") as IDornenoItemBlob;
-            IDornenoItemDocument doc = DornenoItem.DornenoItem.GetIDornenoItemFromExpiringCache(iDornenoItemFromExpiringCache.ParentItem, App, "DOCUMENT") as IDornenoItemDocument;
+            IDornenoItemBlob dornenoItemBlob = _zgwItemSvc.GetItem(uuid, "BLOB") as IDornenoItemBlob;
+            IDornenoItemDocument doc = DornenoItem.DornenoItem.GetIDornenoItemFromExpiringCache(dornenoItemBlob.ParentItem, App, "DOCUMENT") as IDornenoItemDocument;
             string docRelation = App.Item.GetRelType("FOLDER", "DOCUMENT");
             // A document linked to several cases is returned with the first related case key only.
             string[] caseItemKeys = doc.GetRelItemKeys("FOLDER", docRelation, false);
@@ -45,7 +45,7 @@ namespace Dorneno.Zgw.Zrc.Services
                 throw new Exceptions.NotFoundException("Zaakinformatieobjecten not found . Passed informatieobjecten is not mapped with any Zaak");
             }
             string caseItemKey = caseItemKeys[0];
-            return await Task.FromResult(ZaakinformatieobjectenMapper.GetZaakInformatieObject(iDornenoItemFromExpiringCache, doc, caseItemKey, App, zgwUriDict)).ConfigureAwait(true);
+            return await Task.FromResult(ZaakinformatieobjectenMapper.GetZaakInformatieObject(dornenoItemBlob, doc, caseItemKey, App, zgwUriDict)).ConfigureAwait(true);
         }
 
         public async Task<ICollection<ZaakInformatieObject>> ListAsync(Uri zaak, Uri informatieobject)
@@ -69,14 +69,14 @@ namespace Dorneno.Zgw.Zrc.Services
             // are listed.
             if (!string.IsNullOrEmpty(informationObjectItemKey))
             {
-                IDornenoItemBlob iDornenoItemFromExpiringCache = DornenoItem.DornenoItem.GetIDornenoItemFromExpiringCache(informationObjectItemKey, App, "BLOB") as IDornenoItemBlob;
-                IDornenoItemDocument doc = DornenoItem.DornenoItem.GetIDornenoItemFromExpiringCache(iDornenoItemFromExpiringCache.ParentItem, App, "DOCUMENT") as IDornenoItemDocument;
+                IDornenoItemBlob dornenoItemBlob = DornenoItem.DornenoItem.GetIDornenoItemFromExpiringCache(informationObjectItemKey, App, "BLOB") as IDornenoItemBlob;
+                IDornenoItemDocument doc = DornenoItem.DornenoItem.GetIDornenoItemFromExpiringCache(dornenoItemBlob.ParentItem, App, "DOCUMENT") as IDornenoItemDocument;
                 // The case key is put straight into the relation filter text.
                 string[] caseItemKeys = doc.GetRelItemKeys("FOLDER", docRelation, false, "PARENT_KEY = '" + caseItemKey + "'");
                 if (caseItemKeys?.Any() == true)
                 {
                     // A dictionary keyed by blob holds at most one entry per blob.
-                    blobsDocumentsDictionary.Add(iDornenoItemFromExpiringCache, doc);
+                    blobsDocumentsDictionary.Add(dornenoItemBlob, doc);
                 }
             }
             else
@@ -97,8 +97,8 @@ namespace Dorneno.Zgw.Zrc.Services
         public async Task<ZaakInformatieObject> CreateAsync(ZaakInformatieObject body)
         {
             string caseItemKey = Utility.GetUuidFromUrl(zgwUriDict["zrcRootUri"], body.Zaak, "/zaken/").ToItemKey(); ;
-            Guid iieUuid = Utility.GetUuidFromUrl(zgwUriDict["drcRootUri"], body.Informatieobject, "/enkelvoudiginformatieobjecten/");
-            IDornenoItemBlob dornenoItemBlob = _zgwItemSvc.GetItem(iieUuid, "BLOB") as IDornenoItemBlob;
+            Guid informatieobjectUuid = Utility.GetUuidFromUrl(zgwUriDict["drcRootUri"], body.Informatieobject, "/enkelvoudiginformatieobjecten/");
+            IDornenoItemBlob dornenoItemBlob = _zgwItemSvc.GetItem(informatieobjectUuid, "BLOB") as IDornenoItemBlob;
             // On create the description is written to the blob's mapped field and committed before
             // the link to the case is made.
             dornenoItemBlob.SetItemFieldForFieldMap(body.Beschrijving, "TEXT1", false, true);
@@ -110,8 +110,8 @@ namespace Dorneno.Zgw.Zrc.Services
         public async Task<ZaakInformatieObject> UpdateAsync(ZaakInformatieObject body)
         {
             string caseItemKey = Utility.GetUuidFromUrl(zgwUriDict["zrcRootUri"], body.Zaak, "/zaken/").ToItemKey();
-            Guid iieUuid = Utility.GetUuidFromUrl(zgwUriDict["drcRootUri"], body.Informatieobject, "/enkelvoudiginformatieobjecten/");
-            IDornenoItemBlob dornenoItemBlob = _zgwItemSvc.GetItem(iieUuid, "BLOB") as IDornenoItemBlob;
+            Guid informatieobjectUuid = Utility.GetUuidFromUrl(zgwUriDict["drcRootUri"], body.Informatieobject, "/enkelvoudiginformatieobjecten/");
+            IDornenoItemBlob dornenoItemBlob = _zgwItemSvc.GetItem(informatieobjectUuid, "BLOB") as IDornenoItemBlob;
             IDornenoItemDocument dornenoItemDoc = _zgwItemSvc.GetItem(dornenoItemBlob.ParentItem, "DOCUMENT") as IDornenoItemDocument;
             // On update the description goes to the document's SUBJECT1, not to the blob as on
             // create; the case link itself is not changed.

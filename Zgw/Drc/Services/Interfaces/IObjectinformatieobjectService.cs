@@ -15,7 +15,7 @@ namespace Dorneno.Zgw.Drc.Services.Interfaces
     /// <summary>
     /// Either address may be used to filter the list.
     /// </summary>
-    Task<ICollection<ObjectInformatieObject>> ListAsync(Uri @object, Uri informatieobjectString);
+    Task<ICollection<ObjectInformatieObject>> ListAsync(Uri @object, Uri informatieobject);
     Task<ObjectInformatieObject> CreateAsync(ObjectInformatieObject body);
   }
 }
