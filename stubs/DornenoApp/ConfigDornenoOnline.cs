@@ -34,9 +34,9 @@ namespace Dorneno.DornenoApp
         /// <summary>Connects the customer after sDBName (the first when empty), and names it in sDBName.</summary>
         public static void GetNextDornenoOnlineCustomer(ref App app, ref string sDBName)
         {
-            string[] arr = Customers;
-            int i = string.IsNullOrEmpty(sDBName) ? 0 : (Array.IndexOf(arr, sDBName) + 1) % arr.Length;
-            sDBName = arr[i];
+            string[] asCustomers = Customers;
+            int i = string.IsNullOrEmpty(sDBName) ? 0 : (Array.IndexOf(asCustomers, sDBName) + 1) % asCustomers.Length;
+            sDBName = asCustomers[i];
             ConnectDornenoOnlineCustomerApp(ref app, sDBName);
         }
 
